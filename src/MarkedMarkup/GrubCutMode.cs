@@ -1,0 +1,315 @@
+using Emgu.CV;
+using Emgu.CV.CvEnum;
+using Emgu.CV.Structure;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using Microsoft.WindowsAPICodePack.Dialogs.Controls;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+
+namespace MarkedMarkup
+{
+    /// <summary>
+    /// Interactive foreground extraction: a rectangle is dragged first, then with Shift held the
+    /// user brushes hints into a mask the size of that rectangle, and GrubCut turns the result into
+    /// polygons for the active frame.
+    /// </summary>
+    public class GrubCutMode
+    {
+        private enum GrubCutBrushModes
+        {
+            Foregound,
+            Background,
+            Eraise
+        }
+        public float GrubCut_BrushSize = 5;
+        public float BrushSizeDelta = 0.4f;
+
+
+        public float aproxCoef = 0.005f; // коэффициент аппроксимация полигонов
+        private Bitmap GrubCut_FgAndBgMask = null;
+        private Graphics GrubCut_FgAndBgMask_G = null;
+        private bool GrubCut_isRectangleReady = false;
+        private GrubCutBrushModes GrubCut_BrushMode = GrubCutBrushModes.Eraise;
+
+        private Rectangle GrubCut_Rectangle;
+
+        public MarkedPolygonClass markedPolygonClass;
+        public MainForm ParentForm;
+
+
+        public void GrubCut()
+        {
+            try
+            {
+                if (GrubCut_isRectangleReady)
+                {
+                    var bgdModel = new Matrix<double>(1, 65);
+                    var fgdModel = new Matrix<double>(1, 65);
+
+                    bgdModel.SetZero();
+                    fgdModel.SetZero();
+
+
+                    var image = new Image<Bgr, byte>(new Bitmap(ParentForm.getActiveFramePath()));
+                    Image<Gray, Byte> imageMask = new Image<Gray, Byte>(image.Size);
+
+
+                    var rectangle = GrubCut_Rectangle;
+
+
+                    // First pass seeds both colour models from the rectangle alone; after it,
+                    // imageMask holds the GrabCut labels 0..3 for every pixel, which the hint loop
+                    // below then overrides.
+                    CvInvoke.GrabCut(image, imageMask, rectangle, bgdModel, fgdModel, 1, GrabcutInitType.InitWithRect);
+
+                    // The hint bitmap is the rectangle's size, so i and j are offsets inside the
+                    // rectangle and are shifted by its X and Y to index the full image mask.
+                    Image<Gray, byte> resultMask = new Image<Gray, byte>(GrubCut_FgAndBgMask);
+                    for (int i = 0; i < resultMask.Cols; i++)
+                    {
+                        for (int j = 0; j < resultMask.Rows; j++)
+                        {
+                            // White foreground strokes (255) become definite foreground (1); gray
+                            // background strokes fall between 50 and 200 and become definite
+                            // background (0). Unpainted pixels (0) and exact 200 are left as the
+                            // first pass labelled them.
+                            if (resultMask[j, i].Intensity > new Gray(200).Intensity) // 200 - оптимальный порог
+                            {
+                                imageMask[rectangle.Y + j, rectangle.X + i] = new Gray(1);
+                            }
+                            else if (resultMask[j, i].Intensity < new Gray(200).Intensity && resultMask[j, i].Intensity > new Gray(50).Intensity) // 50 - оптимальный порог
+                            {
+                                imageMask[rectangle.Y + j, rectangle.X + i] = new Gray(0);
+                            }
+                        }
+                    }
+
+                    // Second pass refines with the user hints; it must follow the first pass
+                    // because InitWithMask needs the models already filled in.
+                    CvInvoke.GrabCut(image, imageMask, rectangle, bgdModel, fgdModel, 5, GrabcutInitType.InitWithMask);
+
+                    for (int i = 0; i < resultMask.Cols; i++)
+                    {
+                        for (int j = 0; j < resultMask.Rows; j++)
+                        {
+                            // Labels 1 (definite) and 3 (probable foreground) become 255 so that
+                            // the white colour passed to postDetectorData selects them; 0 and 2
+                            // become 0. Only pixels inside the rectangle are rewritten.
+                            if (imageMask[rectangle.Y + j, rectangle.X + i].Intensity == new Gray(1).Intensity || imageMask[rectangle.Y + j, rectangle.X + i].Intensity == new Gray(3).Intensity)
+                            {
+                                imageMask[rectangle.Y + j, rectangle.X + i] = new Gray(255);
+                            }
+                            else if (imageMask[rectangle.Y + j, rectangle.X + i].Intensity == new Gray(0).Intensity || imageMask[rectangle.Y + j, rectangle.X + i].Intensity == new Gray(2).Intensity)
+                            {
+                                imageMask[rectangle.Y + j, rectangle.X + i] = new Gray(0);
+                            }
+                        }
+                    }
+
+                    // All contours get the last label used, mapped to white, and aproxCoef sets
+                    // how coarse the polygon approximation is.
+                    var polygons = ParentForm.SegmentationDetector.postDetectorData(imageMask, new Dictionary<string, Color>() { { markedPolygonClass.LastLabelPolygon, Color.White } }, aproxCoef);
+                    foreach (var (label, polygon) in polygons)
+                    {
+                        // Fewer than three points cannot form an area.
+                        if (polygon.Length >= 3)
+                        {
+                            // GrubCut may run off the UI thread, so adding objects and redrawing
+                            // go through the form's Invoke.
+                            ParentForm.Invoke(new Action(() =>
+                            {
+                                int index = markedPolygonClass.calcNewDrawIndex(label);
+                                markedPolygonClass.preparePolygonDrawIndexForAddNew(index);
+                                ParentForm.framesMarkedObjects.addObject(new PolygonInfo(polygon.ToList().ToList(), label, index));                             
+
+                            }));
+                        }
+                    }
+                    ParentForm.Invoke(new Action(() =>
+                    {
+                        ParentForm.Update();
+                    }));
+
+                }
+            }
+            catch(Exception e)
+            {
+                // Any failure (missing frame file, invalid rectangle) is only logged and leaves
+                // the marked objects unchanged.
+                Console.WriteLine("Grabcut Exceptiom " + e.Message);
+            }
+
+        }
+
+        public void paint_GrubCutMode(Graphics g, float resizeCoef = 1)
+        {
+            // Yellow means the rectangle is still being dragged; green means it is fixed and
+            // brushing is possible.
+            if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && !GrubCut_isRectangleReady)
+            {
+                Pen pen = new Pen(Color.Yellow, 2);
+                g.DrawRectangle(pen, GrubCut_Rectangle);
+            }
+            else if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && GrubCut_isRectangleReady)
+            {
+                Pen pen = new Pen(Color.Green, 2);
+                g.DrawRectangle(pen, GrubCut_Rectangle);
+
+                // рисуем изображение выделенной области
+                if (GrubCut_FgAndBgMask != null)
+                    g.DrawImage(GrubCut_FgAndBgMask, new Point(GrubCut_Rectangle.X, GrubCut_Rectangle.Y));
+
+
+                // Brush outline is drawn twice, black offset by one pixel under white, so it stays
+                // visible on both light and dark images.
+                if (Control.ModifierKeys == Keys.Shift)
+                {
+
+                    Pen penWhite = new Pen(Color.White, 4);
+                    Pen panIn = new Pen(Color.Black, 4);
+
+                    g.DrawCircle(panIn, markedPolygonClass.resizeMouseLocation.X + 1, markedPolygonClass.resizeMouseLocation.Y + 1, GrubCut_BrushSize);
+                    g.DrawCircle(penWhite, markedPolygonClass.resizeMouseLocation.X, markedPolygonClass.resizeMouseLocation.Y, GrubCut_BrushSize);
+
+                }
+            }
+        }
+        public void GrubCutMode_MouseClick(object sender, MouseEventArgs e, Point mouse_location)
+        {
+
+        }
+        public void GrubCutMode_MouseMove(object sender, MouseEventArgs e, Point mouse_location)
+        {
+            // A Location of (0,0) is treated as "no rectangle started", so a drag starting exactly
+            // at the image corner is ignored.
+            if (GrubCut_Rectangle.Location != Point.Empty && !GrubCut_isRectangleReady)
+            {
+                // добавляем возможность перетаскивать область выделения
+                GrubCut_Rectangle.Size = new Size(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y);
+
+                var currentImageSize = ParentForm.markedObjectsMainControl.currImage.Size;
+
+                // Если мы залезаем за рамки фотки то делаем полифилл к краю
+                if (GrubCut_Rectangle.X + GrubCut_Rectangle.Width > currentImageSize.Width)
+                {
+                    int rightX = GrubCut_Rectangle.X + GrubCut_Rectangle.Width;
+                    int deltaX = rightX - currentImageSize.Width;
+                    GrubCut_Rectangle.Width -= deltaX + 1;
+                }
+                if (GrubCut_Rectangle.Y + GrubCut_Rectangle.Height > currentImageSize.Height)
+                {
+                    int rightY = GrubCut_Rectangle.Y + GrubCut_Rectangle.Height;
+                    int deltaY = rightY - currentImageSize.Height;
+                    GrubCut_Rectangle.Height -= deltaY + 1;
+
+                }
+            }
+            if (GrubCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
+            {
+                if (GrubCut_BrushMode == GrubCutBrushModes.Background && e.Button == MouseButtons.Right)
+                {
+                    // Brush points are converted to rectangle-local coordinates because the hint
+                    // bitmap starts at the rectangle's corner.
+                    GrubCut_FgAndBgMask_G.FillCircle(Brushes.Gray, new Point(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y), GrubCut_BrushSize);
+                }
+                else if (GrubCut_BrushMode == GrubCutBrushModes.Foregound && e.Button == MouseButtons.Left)
+                {
+                    GrubCut_FgAndBgMask_G.FillCircle(Brushes.White, new Point(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y), GrubCut_BrushSize);
+                }
+            }
+        }
+        public void GrubCutMode_MouseDown(object sender, MouseEventArgs e, Point mouseLocation)
+        {
+            if (!GrubCut_isRectangleReady)
+            {
+                if (e.Button == MouseButtons.Left)
+                {
+                    GrubCut_Rectangle.Location = mouseLocation;
+                }
+            }
+            else
+            {
+                // Shift with a button press only selects the brush; the paint happens in MouseMove
+                // while the same button is held.
+                if (Control.ModifierKeys == Keys.Shift)
+                {
+                    if (e.Button == MouseButtons.Right)
+                    {
+                        GrubCut_BrushMode = GrubCutBrushModes.Background;
+                    }
+                    else if (e.Button == MouseButtons.Left)
+                    {
+                        GrubCut_BrushMode = GrubCutBrushModes.Foregound;
+
+                    }
+                }
+                else
+                {
+                    // A plain left click after the rectangle is fixed starts a new rectangle; the
+                    // old hint bitmap stays until MouseUp replaces it.
+                    if (e.Button == MouseButtons.Left)
+                    {
+                        Cursor.Current = Cursors.Cross;
+                        GrubCut_Rectangle.Location = mouseLocation;
+                        GrubCut_Rectangle.Size = Size.Empty;
+                        GrubCut_isRectangleReady = false;
+                    }
+                }
+               
+            }
+        }       
+
+        public void GrubCutMode_MouseUp(object sender, MouseEventArgs e, Point mouseLocation)
+        {
+            if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && !GrubCut_isRectangleReady)
+            {
+                // A drag up or left gives a negative size, which is rejected here so the hint
+                // bitmap is never created with a non-positive size.
+                if (GrubCut_Rectangle.Width > 0 && GrubCut_Rectangle.Height > 0)
+                {
+                    GrubCut_isRectangleReady = true;
+                    Cursor.Current = Cursors.Default;
+                    GrubCut_FgAndBgMask = new Bitmap(GrubCut_Rectangle.Width, GrubCut_Rectangle.Height);
+                    GrubCut_FgAndBgMask_G = Graphics.FromImage(GrubCut_FgAndBgMask);
+
+                }
+            }
+
+            if (GrubCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
+            {
+                if (GrubCut_BrushMode == GrubCutBrushModes.Background && e.Button == MouseButtons.Left)
+                {
+                    GrubCut_FgAndBgMask_G.Flush();
+                    GrubCut_FgAndBgMask_G.Save();
+                }
+
+            };
+        }
+        public void GrubCutMode_KeyDown(object sender, KeyEventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// Drops the rectangle and hints and restores the default brush size and step; aproxCoef
+        /// keeps its current value.
+        /// </summary>
+        public void ClearState()
+        {
+            GrubCut_BrushSize = 5;
+            BrushSizeDelta = 0.4f;
+            GrubCut_FgAndBgMask = null;
+            GrubCut_FgAndBgMask_G = null;
+            GrubCut_Rectangle = new Rectangle();
+            GrubCut_isRectangleReady = false;
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using Emgu.CV.Structure;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ObjectMarkup.Dataset;
+using ObjectMarkup.Settings;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+
+namespace ObjectMarkup.AI
+{
+    /// <summary>
+    /// Wraps a PythonBridge to the detector executable: one request at a time, gated by isReady,
+    /// with results placed in Detects as rectangles.
+    /// </summary>
+    public class ArroundDetector
+    {
+        public static string pyExe = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\AI\\ArroundDetector\\ArroundDetector.exe";
+        public static string pyScript = "";
+        /// <summary>
+        /// Settings are joined with single spaces in this fixed order, using invariant culture so
+        /// decimals always print with a dot whatever the system locale is.
+        /// </summary>
+        public static string pyArgv = Settings.ArroundDetector.pos_loc_finder_search_region_h_coeff.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.pos_loc_finder_search_region_w_coeff.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.pos_loc_finder_sw_step_x_fraction.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.pos_loc_finder_sw_step_y_fraction.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.pos_loc_finder_iou_thresh.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.det_similarity_thresh.ToString(CultureInfo.InvariantCulture) + " " +
+        Settings.ArroundDetector.net_path + " ";
+        public string DetectsLabel;
+        private bool isLoggerOn = false;
+        public bool isReady = false;
+        public List<Rectangle> Detects = new List<Rectangle>();
+        public event PythonBridge.PyBridgeEvent onDetectorReadyEvent;
+        public event PythonBridge.PyBridgeEvent onDetectorWorkStartEvent;
+        public event PythonBridge.PyBridgeEvent onDetectorWorkDoneEvent;
+        public event PythonBridge.PyBridgeEvent onStopEvent;
+        private PythonBridge pythonBridge = null;
+        private void onStartingDone()
+        {
+            isReady = true;
+            onDetectorReadyEvent?.Invoke();
+        }
+        private void onResultReady(bool isSuccessful)
+        {
+            // Detects is cleared before anything else, so a failed or malformed reply leaves an
+            // empty list rather than stale rectangles.
+            Detects.Clear();
+            if (!isSuccessful)
+            {
+                isReady = true;
+                onDetectorWorkDoneEvent?.Invoke();
+            }
+            else
+            {
+                string resOut = pythonBridge.GetResult();
+                try
+                {
+                    dynamic respons = JsonConvert.DeserializeObject(resOut);
+
+                    if (respons == null)
+                    {
+                        // A null parse returns without setting isReady or raising the done event,
+                        // so Detect calls are ignored from then on; the same holds when parsing
+                        // throws.
+                        return;
+                    }
+
+                    foreach (var detect in respons.Detect)
+                    {
+                        // Each entry is read as four numbers taken in order as x, y, width and
+                        // height.
+                        Detects.Add(new Rectangle((int)detect[0], (int)detect[1], (int)detect[2], (int)detect[3]));
+                    }
+                    isReady = true;
+                    onDetectorWorkDoneEvent?.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    if (this.isLoggerOn)
+                    {
+                        Console.WriteLine($"Arround Detector Exceprion:" + ex.Message);
+                    }
+                }
+            }
+        }
+
+        public void Run(bool pyBridgeLogger = false)
+        {
+            this.isLoggerOn = pyBridgeLogger;
+            // The bridge starts the process here; isReady stays false until the child prints its
+            // start line.
+            pythonBridge = new PythonBridge(pyExe, pyScript, pyArgv, pyBridgeLogger);
+            pythonBridge.OnStartingDoneEvent += new PythonBridge.PyBridgeEvent(onStartingDone);
+            pythonBridge.OnResultReadyEvent += new PythonBridge.PyBridgeResultEvent(onResultReady);
+        }
+
+        public void Stop()
+        {
+            pythonBridge.CloseBridge();
+            pythonBridge = null;
+            isReady = false;
+            onStopEvent?.Invoke();
+            pythonBridge = null;
+        }
+
+        public void Detect(string framePath, string label, Rectangle rect)
+        {
+            // Requests made before startup finishes, or while one is in flight, are dropped
+            // silently.
+            if (pythonBridge == null || isReady == false) { return; }
+
+            isReady = false;
+            DetectsLabel= label;
+            // Sent as one unformatted JSON line, since the child reads its input one line at a
+            // time.
+            string scriptArgv = JObject.FromObject(new
+            {
+                framePath = framePath,
+                rect = rect
+            }).ToString(Formatting.None);
+            onDetectorWorkStartEvent?.Invoke();
+            pythonBridge.ExecuteScriptCommand(scriptArgv);
+        }
+    }
+}

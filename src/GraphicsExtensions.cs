@@ -110,7 +110,7 @@ public static class GraphicsExtensions
     /// Adds the offset to each channel and clamps to 0..255, keeping alpha: (250,10,100) with +10
     /// gives (255,20,110).
     /// </summary>
-    public static Color ColorOffset(Color color, int offset)
+    public static Color ColorOffset(this Color color, int offset)
     {
         int R = (color.R + offset > 255) ? 255 : ((color.R + offset < 0) ? 0 : (color.R + offset));
         int G = (color.G + offset > 255) ? 255 : ((color.G + offset < 0) ? 0 : (color.G + offset));

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Drawing;
 using Emgu.CV;
 using Emgu.CV.CvEnum;
-using Emgu.CV.UI;
-using Emgu.CV.Cuda;
 using Emgu.CV.Util;
 
 using System.Windows.Forms;

@@ -110,7 +110,7 @@ namespace MarkedMarkup
             this.label1 = new System.Windows.Forms.Label();
             this.panel2_top = new System.Windows.Forms.Panel();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.labelsOccurenceDisplayControl = new MarkedMarkup.UI.LabelsOccurenceDisplayTrackBar();
+            this.labelsOccurenceDisplayControl = new MarkedMarkup.LabelsOccurenceDisplayTrackBar();
             this.trackBar = new System.Windows.Forms.TrackBar();
             this.panelImage = new System.Windows.Forms.Panel();
             this.markedObjectsMainControl = new MarkedMarkup.MarkedObjectsMainControl();

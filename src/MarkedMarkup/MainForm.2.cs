@@ -17,7 +17,7 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 
 using ObjectMarkup;
 using ObjectMarkup.AI;
-using ObjectMarkup.Settings;
+using static ObjectMarkup.Settings;
 
 
 namespace MarkedMarkup
@@ -349,6 +349,9 @@ namespace MarkedMarkup
                 throw new Exception("Unable to save images of avi on hard disk\n");
             }
         }
+
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate void start_extern_api(StringBuilder aviFileName, StringBuilder outFolderName);
 
         /// <summary>
         /// Loads the DLL on first use and keeps the handle in dllHandle for later calls. The handle

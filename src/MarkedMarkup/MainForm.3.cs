@@ -5,7 +5,7 @@ using Emgu.CV.Structure;
 using Microsoft.WindowsAPICodePack.Dialogs; //for the CommonOpenDialog 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ObjectMarkup.Settings;
+using static ObjectMarkup.Settings;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

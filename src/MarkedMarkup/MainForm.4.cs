@@ -197,4 +197,15 @@ namespace MarkedMarkup
             base.Dispose(disposing);
         }
     }
+
+    /// <summary>
+    /// One block of a generate-mask queue file, as ReadGenerateMaskQueueDataFromFile reads it.
+    /// </summary>
+    public class generateMaskQueueData
+    {
+        public string imageFodlerPath;
+        public string markupFilePath;
+        public string colorSchemePath;
+        public string saveFolderPath;
+    }
 }

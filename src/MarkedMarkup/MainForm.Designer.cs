@@ -450,6 +450,17 @@ namespace MarkedMarkup {
 
         }       
 
+        /// <summary>
+        /// Removes the mode labels that UpdateInfoPanel adds; the two detector labels stay.
+        /// </summary>
+        private void statusStripClear() {
+            foreach (ToolStripItem item in statusStrip1.Items.Cast<ToolStripItem>().ToList()) {
+                if (item.Tag != null && item != toolStripStatusAroundDetectorLabel && item != toolStripStatusSermentationDetectorLabel) {
+                    statusStrip1.Items.Remove(item);
+                }
+            }
+        }
+
         public void UpdateInfoPanel() {
             statusStripClear();
             if (hideMarkupToolStripMenuItem.Checked) {

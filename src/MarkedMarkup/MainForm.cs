@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Emgu.CV;
-using Emgu.CV.Cvb;
 using Emgu.CV.Util;
 using Emgu.CV.Structure;
 using Emgu.CV.CvEnum;
@@ -314,7 +313,7 @@ namespace MarkedMarkup
 
             // Polygon is the starting markup type; the menu handler runs afterwards so the menu
             // state matches it.
-            markedObjectsMainControl.changeMarkupType(ObjectMarkup.MarkedObjectsMainControl.MarkupType.Polygon);
+            markedObjectsMainControl.changeMarkupType(MarkedMarkup.MarkedObjectsMainControl.MarkupType.Polygon);
             PolyginToolStripMenuItem_Click(null, null);
         }
 

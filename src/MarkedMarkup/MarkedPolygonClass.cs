@@ -11,7 +11,7 @@ using Emgu.CV;
 using Emgu.CV.Structure;
 using Emgu.CV.Util;
 using ObjectMarkup.AI;
-using ObjectMarkup.Settings;
+using static ObjectMarkup.Settings;
 
 namespace MarkedMarkup
 {

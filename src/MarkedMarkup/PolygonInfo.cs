@@ -1,4 +1,4 @@
-using MarkedObjectsMainControl;
+using static MarkedMarkup.MarkedObjectsMainControl;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,8 +1,7 @@
 using Emgu.CV.Structure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ObjectMarkup.Dataset;
-using ObjectMarkup.Settings;
+using static ObjectMarkup.Settings;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

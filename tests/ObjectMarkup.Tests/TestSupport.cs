@@ -1,0 +1,67 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using MarkedMarkup;
+using Xunit;
+
+// One WinForms program state (static settings, current folder) is shared by all tests.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObjectMarkup.Tests
+{
+    internal static class Ui
+    {
+        public static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "objectmarkup_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>A main window working in a fresh current folder (Settings.json, TempFiles).</summary>
+        public static MainForm NewForm()
+        {
+            Directory.SetCurrentDirectory(NewDir());
+            Settings.PolygonColorScheme.ColorScheme.Clear();
+            Settings.PolygonColorScheme.Priority.Clear();
+            var form = new MainForm();
+            form.Show();
+            System.Windows.Forms.Application.DoEvents();
+            return form;
+        }
+
+        /// <summary>Writes frame_0.png, frame_1.png ... in plain grey.</summary>
+        public static string[] MakeImages(string dir, int count, int width = 64, int height = 48)
+        {
+            return Enumerable.Range(0, count).Select(i =>
+            {
+                string path = Path.Combine(dir, $"frame_{i}.png");
+                using (var bitmap = new Bitmap(width, height))
+                using (var g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Color.Gray);
+                    bitmap.Save(path, ImageFormat.Png);
+                }
+                return path;
+            }).ToArray();
+        }
+
+        /// <summary>Calls a method of the program that only its own menus and events reach.</summary>
+        public static object Call(object target, string method, params object[] args)
+        {
+            var info = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == method && m.GetParameters().Length == args.Length);
+            try
+            {
+                return info.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+    }
+}

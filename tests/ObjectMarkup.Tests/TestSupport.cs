@@ -49,6 +49,33 @@ namespace ObjectMarkup.Tests
             }).ToArray();
         }
 
+        /// <summary>
+        /// Answers the next dialog whose type name is given (a program form, or Mono's
+        /// MessageBoxForm) once it is shown, as a user would.
+        /// </summary>
+        public static void Answer(string formTypeName, Action<System.Windows.Forms.Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                    .FirstOrDefault(f => f.GetType().Name == formTypeName && f.Visible);
+                if (form != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Clicks the button of a dialog that shows this text.</summary>
+        public static void Click(System.Windows.Forms.Control form, string text)
+        {
+            form.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == text).PerformClick();
+        }
+
         /// <summary>Calls a method of the program that only its own menus and events reach.</summary>
         public static object Call(object target, string method, params object[] args)
         {

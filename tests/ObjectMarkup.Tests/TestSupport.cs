@@ -21,10 +21,13 @@ namespace ObjectMarkup.Tests
             return dir;
         }
 
-        /// <summary>A main window working in a fresh current folder (Settings.json, TempFiles).</summary>
-        public static MainForm NewForm()
+        /// <summary>
+        /// A main window working in a fresh current folder (Settings.json, TempFiles), or in the
+        /// program's own folder, where the program finds its outside tool by bare name.
+        /// </summary>
+        public static MainForm NewForm(bool inProgramFolder = false)
         {
-            Directory.SetCurrentDirectory(NewDir());
+            Directory.SetCurrentDirectory(inProgramFolder ? AppDomain.CurrentDomain.BaseDirectory : NewDir());
             Settings.PolygonColorScheme.ColorScheme.Clear();
             Settings.PolygonColorScheme.Priority.Clear();
             var form = new MainForm();

@@ -35,7 +35,10 @@ namespace MarkedMarkup
         public string OutFolder => folderTextBox.Text;
         public string AspectRatioString => ratioTextBox.Text;
         public float AspectRatio => ParseRatio(ratioTextBox.Text);
-        public Tuple<int, int> FramesRange => new Tuple<int, int>((int)firstFrameUpDown.Value, (int)lastFrameUpDown.Value);
+        public Tuple<int, int> FramesRange => new Tuple<int, int>(FrameNumber(firstFrameUpDown), FrameNumber(lastFrameUpDown));
+
+        /// <summary>The number as typed; Mono's spinner may not have taken the typed text yet.</summary>
+        private static int FrameNumber(NumericUpDown box) => int.TryParse(box.Text, out int typed) ? typed : (int)box.Value;
 
         /// <summary>
         /// "4 / 3" gives 1.3333 and a plain "1.5" gives 1.5; anything else, or a ratio that is not
@@ -77,8 +80,9 @@ namespace MarkedMarkup
             if (problem != null)
             {
                 MessageBox.Show(problem, "Load From AVI", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                DialogResult = DialogResult.None;
+                return;
             }
+            DialogResult = DialogResult.OK;
         }
 
         private void aviBrowseButton_Click(object sender, EventArgs e)
@@ -210,7 +214,6 @@ namespace MarkedMarkup
             // 
             // okButton
             // 
-            this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.okButton.Location = new System.Drawing.Point(321, 135);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(75, 23);

@@ -26,7 +26,7 @@ namespace ObjectMarkup
             /// <summary>
             /// The model path is fixed once at type load and is not part of the saved settings.
             /// </summary>
-            public static readonly string net_path = String.Concat(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName),"/AI/ArroundDetector/darknet19_448.h5");
+            public static readonly string net_path = String.Concat(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/'),"/AI/ArroundDetector/darknet19_448.h5");
 
             // location finder hyperparameters
             public static float pos_loc_finder_search_region_w_coeff = 3.0f;

@@ -17,7 +17,7 @@ namespace ObjectMarkup.AI
     /// </summary>
     public class ArroundDetector
     {
-        public static string pyExe = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\AI\\ArroundDetector\\ArroundDetector.exe";
+        public static string pyExe = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + "\\AI\\ArroundDetector\\ArroundDetector.exe";
         public static string pyScript = "";
         /// <summary>
         /// Settings are joined with single spaces in this fixed order, using invariant culture so

@@ -355,7 +355,7 @@ namespace ObjectMarkup.AI
         /// The script path is built from the running executable's folder, so the helper location
         /// does not depend on the current directory.
         /// </summary>
-        public static string pyScript = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + @"\AI\SegmentationDetector\scr\SegmentationDetector.py";
+        public static string pyScript = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + @"\AI\SegmentationDetector\scr\SegmentationDetector.py";
         public static string pyArgv = @"AI\SegmentationDetector\scr\LNMN2.h5";
     }
 }

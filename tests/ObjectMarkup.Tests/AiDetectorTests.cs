@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ObjectMarkup.AI;
 using Xunit;
@@ -84,8 +85,12 @@ namespace ObjectMarkup.Tests
 
             bool stopped = false;
             detector.onStopEvent += () => stopped = true;
+            var bridge = typeof(ArroundDetector).GetField("pythonBridge", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(detector);
+            int helper = ((Process)typeof(PythonBridge).GetField("pyProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bridge)).Id;
             detector.Stop();
             Assert.True(stopped);
+            // The helper process ends.
+            WaitFor(() => { try { return Process.GetProcessById(helper).HasExited; } catch (ArgumentException) { return true; } });
             Assert.False(detector.isReady);
             detector.Detect(frame, "box", new Rectangle(60, 50, 20, 20));
             Assert.False(started);

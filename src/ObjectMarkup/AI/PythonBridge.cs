@@ -91,9 +91,9 @@ namespace ObjectMarkup.AI
             this.isProcessReady = false;
             this.lastError = null;
             this.lastResult = null;
-            this.pyInput= null;
-            // Close releases the handles held by this Process object; the code here does not kill
-            // the child or wait for it to exit.
+            // The helper stops at the end of its input; Close then releases the handles held by
+            // this Process object without waiting for the child to exit.
+            this.pyInput.Close();
             this.pyProcess.Close();
         }
 

@@ -352,10 +352,10 @@ namespace ObjectMarkup.AI
         /// </summary>
         public static string pyExe = @"python";
         /// <summary>
-        /// The script path is built from the running executable's folder, so the helper location
-        /// does not depend on the current directory.
+        /// The script path is built from the program's own folder, so the helper location does not
+        /// depend on the current directory; the interpreter gets it with the system's separators.
         /// </summary>
-        public static string pyScript = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + @"\AI\SegmentationDetector\scr\SegmentationDetector.py";
+        public static string pyScript = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AI", "SegmentationDetector", "scr", "SegmentationDetector.py");
         public static string pyArgv = @"AI\SegmentationDetector\scr\LNMN2.h5";
     }
 }

@@ -73,6 +73,41 @@ namespace ObjectMarkup.Tests
             timer.Start();
         }
 
+        /// <summary>Answers the next file dialog with these files, as typed in its name box.</summary>
+        public static void ChooseFiles(params string[] paths)
+        {
+            Answer("DialogForm", dialog =>
+            {
+                dialog.Controls.OfType<System.Windows.Forms.ComboBox>().First(c => c.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown).Text =
+                    paths.Length == 1 ? paths[0] : string.Join(" ", paths.Select(p => "\"" + p + "\""));
+                dialog.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Answers the next folder dialog with a folder of the home folder, which the dialog shows
+        /// under "Personal".
+        /// </summary>
+        public static void ChooseHomeFolder(string folder)
+        {
+            Answer("DialogForm", dialog =>
+            {
+                var tree = dialog.Controls.OfType<System.Windows.Forms.TreeView>().First();
+                var personal = tree.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => n.Text == "Personal");
+                personal.Expand();
+                tree.SelectedNode = personal.Nodes.Cast<System.Windows.Forms.TreeNode>().First(n => n.Text == Path.GetFileName(folder));
+                Click(dialog, "OK");
+            });
+        }
+
+        /// <summary>A new folder in the home folder, for the jobs that pick a folder.</summary>
+        public static string NewHomeDir()
+        {
+            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "objectmarkup_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
         /// <summary>Clicks the button of a dialog that shows this text.</summary>
         public static void Click(System.Windows.Forms.Control form, string text)
         {

@@ -772,14 +772,13 @@ namespace MarkedMarkup
                     // only one piece, and this assignment throws IndexOutOfRangeException.
                     LinePices[1] = n.ToString();
                     String lineN = "";
-                    // Rebuilding from the pieces adds a trailing space after the last token, and
-                    // runs of whitespace collapse into single spaces. Rewritten lines are
-                    // therefore not byte-identical to the input apart from the id.
+                    // Rebuilding from the pieces puts single spaces between the tokens; the trailing
+                    // one is cut so the line still loads as a rectangle.
                     foreach (string part in LinePices)
                     {
                         lineN = lineN + part + " ";
                     }
-                    theWriter.WriteLine(lineN);
+                    theWriter.WriteLine(lineN.TrimEnd(' '));
                     n++;
                 }
                 else {

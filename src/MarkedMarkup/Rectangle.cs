@@ -423,10 +423,10 @@ namespace MarkedMarkup
         public Oval ovalChord;
         public override string ToString(int id)
         {
-            return "Oval_Id " + id.ToString(CultureInfo.InvariantCulture)+
+            return "Oval_Id: " + id.ToString(CultureInfo.InvariantCulture)+
                 " Oval_Parameters: ["+ ovalChord.First.X.ToString(CultureInfo.InvariantCulture) + " " + ovalChord.First.Y.ToString(CultureInfo.InvariantCulture) + " " + 
                         ovalChord.Second.X.ToString(CultureInfo.InvariantCulture) +" " + ovalChord.Second.Y.ToString(CultureInfo.InvariantCulture) +" " +  
-                        ovalChord.Width.ToString(CultureInfo.InvariantCulture)+" ] " + 
+                        ovalChord.Width.ToString(CultureInfo.InvariantCulture)+"]" + 
 
                         " Oval_Label: " + getPreparedLabel;
         }

@@ -16,7 +16,8 @@ namespace ObjectMarkup.Tests
     {
         public static string NewDir()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "objectmarkup_" + Guid.NewGuid().ToString("N"));
+            // One folder holds them all, so the file dialogs that open on their parent stay short.
+            string dir = Path.Combine(Path.GetTempPath(), "objectmarkup_tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
         }
@@ -30,6 +31,7 @@ namespace ObjectMarkup.Tests
             Directory.SetCurrentDirectory(inProgramFolder ? AppDomain.CurrentDomain.BaseDirectory : NewDir());
             Settings.PolygonColorScheme.ColorScheme.Clear();
             Settings.PolygonColorScheme.Priority.Clear();
+            WatchForStuckDialogs();
             var form = new MainForm();
             form.Show();
             System.Windows.Forms.Application.DoEvents();
@@ -52,6 +54,42 @@ namespace ObjectMarkup.Tests
             }).ToArray();
         }
 
+        private static System.Windows.Forms.Timer watchdog;
+
+        /// <summary>
+        /// A dialog that no test answers is closed after a while, so a failing job fails its test
+        /// instead of stopping the run.
+        /// </summary>
+        private static void WatchForStuckDialogs()
+        {
+            if (watchdog != null)
+            {
+                return;
+            }
+            var seen = new System.Collections.Generic.Dictionary<System.Windows.Forms.Form, DateTime>();
+            watchdog = new System.Windows.Forms.Timer { Interval = 1000 };
+            watchdog.Tick += (s, e) =>
+            {
+                foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+                {
+                    if (!form.Modal)
+                    {
+                        continue;
+                    }
+                    if (!seen.ContainsKey(form))
+                    {
+                        seen[form] = DateTime.Now;
+                    }
+                    else if (DateTime.Now - seen[form] > TimeSpan.FromSeconds(10))
+                    {
+                        Console.WriteLine("Closing an unanswered dialog: " + form.Text);
+                        form.Close();
+                    }
+                }
+            };
+            watchdog.Start();
+        }
+
         /// <summary>
         /// Answers the next dialog whose type name is given (a program form, or Mono's
         /// MessageBoxForm) once it is shown, as a user would.
@@ -59,12 +97,16 @@ namespace ObjectMarkup.Tests
         public static void Answer(string formTypeName, Action<System.Windows.Forms.Form> act)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 20 };
+            DateTime? shown = null;
             timer.Tick += (s, e) =>
             {
                 var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
-                    .FirstOrDefault(f => f.GetType().Name == formTypeName && f.Visible);
-                if (form != null)
+                    .FirstOrDefault(f => f.GetType().Name == formTypeName && f.Visible && !answered.Contains(f));
+                // A dialog is answered once it has settled, as a person would.
+                shown = form == null ? null : shown ?? DateTime.Now;
+                if (form != null && DateTime.Now - shown > TimeSpan.FromMilliseconds(300))
                 {
+                    answered.Add(form);
                     timer.Stop();
                     timer.Dispose();
                     act(form);
@@ -73,13 +115,19 @@ namespace ObjectMarkup.Tests
             timer.Start();
         }
 
+        private static readonly System.Collections.Generic.HashSet<System.Windows.Forms.Form> answered = new System.Collections.Generic.HashSet<System.Windows.Forms.Form>();
+
         /// <summary>Answers the next file dialog with these files, as typed in its name box.</summary>
-        public static void ChooseFiles(params string[] paths)
+        public static void ChooseFiles(params string[] paths) => ChooseFilesThen(null, paths);
+
+        /// <summary>Answers the next file dialog, then gets ready for the dialog after it.</summary>
+        public static void ChooseFilesThen(Action next, params string[] paths)
         {
             Answer("DialogForm", dialog =>
             {
                 dialog.Controls.OfType<System.Windows.Forms.ComboBox>().First(c => c.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown).Text =
                     paths.Length == 1 ? paths[0] : string.Join(" ", paths.Select(p => "\"" + p + "\""));
+                next?.Invoke();
                 dialog.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
             });
         }

@@ -136,7 +136,7 @@ namespace ObjectMarkup.Tests
         /// Answers the next folder dialog with a folder of the home folder, which the dialog shows
         /// under "Personal".
         /// </summary>
-        public static void ChooseHomeFolder(string folder)
+        public static void ChooseHomeFolder(string folder, Action next = null)
         {
             Answer("DialogForm", dialog =>
             {
@@ -144,6 +144,7 @@ namespace ObjectMarkup.Tests
                 var personal = tree.Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).First(n => n.Text == "Personal");
                 personal.Expand();
                 tree.SelectedNode = personal.Nodes.Cast<System.Windows.Forms.TreeNode>().First(n => n.Text == Path.GetFileName(folder));
+                next?.Invoke();
                 Click(dialog, "OK");
             });
         }

@@ -146,11 +146,11 @@ namespace ObjectMarkup
                         
                         string[] lab = line.Split();
                         // Only lines whose first space-separated token is exactly "Poly_id:"
-                        // count, and the label is taken as the last token. A line ending in a
-                        // space gives an empty label.
+                        // count, and the label is the token after "Poly_label:", which the
+                        // draw index follows in the files the program writes.
                         if (lab[0] == "Poly_id:")
                         {
-                            string lastpart = lab.Last();
+                            string lastpart = lab[Array.IndexOf(lab, "Poly_label:") + 1];
                             if (!ColorScheme.ContainsKey(lastpart))
                             {
                                 // New labels get Transparent as a placeholder colour. Labels

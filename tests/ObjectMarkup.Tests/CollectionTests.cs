@@ -107,13 +107,15 @@ namespace ObjectMarkup.Tests
             form.PairCollection_OffsetYnumericUpDown.Value = 2;
             Ui.Call(form, "ggToolStripMenuItem_Click", null, null);
 
-            using (var copy = new Bitmap(Path.Combine(dir, "..", "colorImage_offset", "colorMap_1.png")))
+            string copies = Path.Combine(dir, "..", "colorImage_offset");
+            using (var copy = new Bitmap(Path.Combine(copies, "colorMap_1.png")))
             {
                 Assert.Equal(new Size(40, 30), copy.Size);
                 // The red square moved left and up by the offset.
                 Assert.Equal(Color.Red.ToArgb(), copy.GetPixel(1, 9).ToArgb());
                 Assert.Equal(Color.Gray.ToArgb(), copy.GetPixel(11, 9).ToArgb());
             }
+            Directory.Delete(copies, true);
         }
 
         [Fact]

@@ -154,6 +154,7 @@ namespace ObjectMarkup.Tests
         {
             string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "objectmarkup_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(dir, true); } catch (IOException) { } };
             return dir;
         }
 

@@ -149,12 +149,23 @@ namespace ObjectMarkup.Tests
             });
         }
 
+        private static bool homeCleaned;
+
         /// <summary>A new folder in the home folder, for the jobs that pick a folder.</summary>
         public static string NewHomeDir()
         {
-            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "objectmarkup_" + Guid.NewGuid().ToString("N"));
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            if (!homeCleaned)
+            {
+                // What an earlier run left there goes first.
+                foreach (string old in Directory.GetDirectories(home, "objectmarkup_*"))
+                {
+                    Directory.Delete(old, true);
+                }
+                homeCleaned = true;
+            }
+            string dir = Path.Combine(home, "objectmarkup_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(dir, true); } catch (IOException) { } };
             return dir;
         }
 

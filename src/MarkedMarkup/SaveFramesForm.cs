@@ -47,14 +47,13 @@ namespace MarkedMarkup
         private static float ParseRatio(string text)
         {
             string[] parts = text.Split('/');
-            float value;
             float numerator, denominator = 1;
             if (parts.Length > 2 || !float.TryParse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out numerator) ||
                 (parts.Length == 2 && !float.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out denominator)))
             {
                 return float.NaN;
             }
-            value = numerator / denominator;
+            float value = numerator / denominator;
             return value > 0 && !float.IsInfinity(value) ? value : float.NaN;
         }
 

@@ -154,7 +154,8 @@ namespace ObjectMarkup.Tests
 
             Assert.Equal(5, MainForm.ImagePaths.Length);
             Assert.All(MainForm.ImagePaths, p => Assert.StartsWith(outFolder, p));
-            Assert.Equal(new Size(1, 1), new Size(form.markedObjectsMainControl.currImage.Width / form.markedObjectsMainControl.currImage.Height, 1));
+            // Cropped to 1 / 1.
+            Assert.Equal(form.markedObjectsMainControl.currImage.Width, form.markedObjectsMainControl.currImage.Height);
             Assert.True(form.Enabled);
         }
 

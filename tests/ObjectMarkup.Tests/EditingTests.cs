@@ -20,6 +20,7 @@ namespace ObjectMarkup.Tests
             Ui.MakeImages(dir, 1, 200, 150);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             Ui.Call(form, "RectangleToolStripMenuItem_Click", null, null);
+            System.Windows.Forms.Application.DoEvents();
             var rectangles = form.markedObjectsMainControl.markedRectangleControl;
             float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
 
@@ -31,8 +32,15 @@ namespace ObjectMarkup.Tests
             var made = form.framesMarkedObjects.getRectangles().Single();
             Assert.Equal(new[] { "car" }, form.AllLabels);
 
-            // Hovering selects the box for the keys that follow.
+            // Hovering inside selects the box; a drag from there moves it without resizing.
             rectangles.MarkedRectanglesArray_MouseMove(null, At(50, 40, k, MouseButtons.None));
+            var before = made.Value.rectCoords;
+            rectangles.MarkedRectanglesArray_MouseDown(null, At(50, 40, k));
+            rectangles.MarkedRectanglesArray_MouseMove(null, At(60, 50, k));
+            rectangles.MarkedRectanglesArray_MouseUp(null, At(60, 50, k));
+            var moved = form.framesMarkedObjects.getRectangle(made.Key).rectCoords;
+            Assert.Equal(new Point(10, 10), Point.Round(new PointF(moved.X - before.X, moved.Y - before.Y)));
+            Assert.Equal(before.Size, moved.Size);
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "truck"; Ui.Click(dialog, "OK"); });
             Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
@@ -42,6 +50,127 @@ namespace ObjectMarkup.Tests
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Delete));
             Assert.Empty(form.framesMarkedObjects.getRectangles());
             Assert.Empty(form.AllLabels);
+        }
+
+        [Fact]
+        public void OvalIsMadeRenamedAndDeleted()
+        {
+            var form = Ui.NewForm();
+            string dir = Ui.NewDir();
+            Ui.MakeImages(dir, 1, 200, 150);
+            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            Ui.Call(form, "OvalToolStripMenuItem_Click", null, null);
+            System.Windows.Forms.Application.DoEvents();
+            var ovals = form.markedObjectsMainControl.markedOvalControl;
+            float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
+
+            // A dragged chord, then a move that sets the width, then a click that asks for the label.
+            ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "eye"; Ui.Click(dialog, "OK"); });
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
+            var made = form.framesMarkedObjects.getOvals().Single();
+            Assert.Equal(new[] { "eye" }, form.AllLabels);
+
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "mouth"; Ui.Click(dialog, "OK"); });
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
+            Assert.Equal("mouth", form.framesMarkedObjects.getOvals(made.Key).label);
+            Assert.Equal(new[] { "mouth" }, form.AllLabels);
+
+            ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Delete));
+            Assert.Empty(form.framesMarkedObjects.getOvals());
+            Assert.Empty(form.AllLabels);
+        }
+
+        [Fact]
+        public void PolygonIsMadeRenamedAndDeleted()
+        {
+            var form = Ui.NewForm();
+            string dir = Ui.NewDir();
+            Ui.MakeImages(dir, 1, 200, 150);
+            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            Ui.Call(form, "PolyginToolStripMenuItem_Click", null, null);
+            System.Windows.Forms.Application.DoEvents();
+            var polygons = form.markedObjectsMainControl.markedPolygonControl;
+            float k = polygons.resizeCoef;
+
+            // W starts a new outline, each press adds a point, E asks for the label.
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.W));
+            foreach (var (x, y) in new[] { (40, 40), (140, 40), (90, 120) })
+            {
+                polygons.MarkedPolygon_MouseDown(null, At(x, y, k));
+                polygons.MarkedPolygon_MouseUp(null, At(x, y, k));
+            }
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "roof"; Ui.Click(dialog, "OK"); });
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.E));
+            var made = form.framesMarkedObjects.getPolygons().Single();
+            Assert.Equal(3, made.Value.Polygon.Count);
+            Assert.Equal(new[] { "roof" }, form.AllLabels);
+
+            polygons.MarkedPolygon_MouseMove(null, At(90, 60, k, MouseButtons.None));
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "wall"; Ui.Click(dialog, "OK"); });
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
+            Assert.Equal("wall", form.framesMarkedObjects.getPolygon(made.Key).label);
+            Assert.Equal(new[] { "wall" }, form.AllLabels);
+
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Delete));
+            Assert.Empty(form.framesMarkedObjects.getPolygons());
+            Assert.Empty(form.AllLabels);
+        }
+
+        [Fact]
+        public void FaceIsCarriedAcrossFramesMovedRenamedAndDeleted()
+        {
+            var form = Ui.NewForm();
+            string dir = Ui.NewDir();
+            Ui.MakeImages(dir, 3, 200, 150);
+            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            Ui.Call(form, "FaceToolStripMenuItem_Click", null, null);
+            System.Windows.Forms.Application.DoEvents();
+            var faces = form.markedObjectsMainControl.markedFaceControl;
+            float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
+
+            // Ten clicks place the start label; on frame 2 it is dragged 20 px right by its edge,
+            // and Make End Label fills frames 0..2 in between.
+            foreach (var (x, y) in new[] { (60, 40), (70, 40), (80, 40), (120, 40), (130, 40), (140, 40), (100, 70), (80, 100), (100, 100), (120, 100) })
+            {
+                faces.MarkedFace_MouseClick(null, At(x, y, k));
+            }
+            form.goToFrame(2);
+            faces.MarkedFace_MouseMove(null, At(60, 70, k, MouseButtons.None));
+            faces.MarkedFace_MouseDown(null, At(60, 70, k));
+            faces.MarkedFace_MouseMove(null, At(80, 70, k));
+            faces.MarkedFace_MouseUp(null, At(80, 70, k));
+            Ui.Call(faces, "onMakeEndLabelItem_Click", null, null);
+            // The control scales the image, so points come back within a pixel.
+            double FirstX(int frame) => System.Math.Round(((FaceInfo)form.framesMarkedObjects.framesObjectsArray[frame].Values.Single()).faceCoords[0].X);
+            Assert.Equal(new[] { 60.0, 70, 80 }, new[] { FirstX(0), FirstX(1), FirstX(2) });
+            Assert.Equal(new[] { "Face" }, form.AllLabels);
+
+            // A stored face is dragged by one of its points.
+            faces.MarkedFace_MouseMove(null, At(80, 40, k, MouseButtons.None));
+            faces.MarkedFace_MouseDown(null, At(80, 40, k));
+            faces.MarkedFace_MouseMove(null, At(80, 30, k));
+            faces.MarkedFace_MouseUp(null, At(80, 30, k));
+            var face = form.framesMarkedObjects.getFaces().Single();
+            Assert.Equal(new Point(80, 30), Point.Round(face.Value.faceCoords[0]));
+            Assert.Equal(new Point(90, 40), Point.Round(face.Value.faceCoords[1]));
+
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "person"; Ui.Click(dialog, "OK"); });
+            Ui.Call(faces, "onRenameMenuItem_Click", null, null);
+            Assert.Equal("person", form.framesMarkedObjects.getFace(face.Key).label);
+            Assert.Equal(new[] { "Face", "person" }, form.AllLabels.OrderBy(l => l));
+
+            Ui.Call(faces, "onDeleteMenuItem_Click", null, null);
+            Assert.Empty(form.framesMarkedObjects.getFaces());
+            Assert.Equal(new[] { "Face" }, form.AllLabels);
         }
     }
 }

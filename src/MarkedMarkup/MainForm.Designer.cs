@@ -400,9 +400,9 @@ namespace MarkedMarkup {
 
                 DialogResult dialogResult = MessageBox.Show("Do you want to save the markup? ", "Warning!", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                 if (dialogResult == DialogResult.Yes) {
-                    SaveInSingleFileToolStripMenuItem_Click(sender, e);
                     needHelpToExit = false;
                     isExitButoon = true;
+                    SaveInSingleFileToolStripMenuItem_Click(sender, e);
                     e.Cancel = true;
                 } else if (dialogResult == DialogResult.Cancel) {
                     e.Cancel = true;

@@ -244,5 +244,23 @@ namespace ObjectMarkup.Tests
             Assert.Contains("[3; 4; 10; 12] Rect_label: car", File.ReadAllText(saved));
             Assert.False(form.needHelpToExit);
         }
+
+        [Fact]
+        public void ClosingWithUnsavedMarkupAsksAndSavesBeforeClosing()
+        {
+            var (form, dir) = Collection(1);
+            form.markedObjectsMainControl.changeMarkupType(MarkedObjectsMainControl.MarkupType.Rectangle);
+            form.framesMarkedObjects.addObject(new RectangleInfo { rectCoords = new RectangleF(3, 4, 10, 12), label = "car" });
+
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Cancel"));
+            form.Close();
+            Assert.False(form.IsDisposed);
+
+            string saved = Path.Combine(Ui.NewDir(), "saved.txt");
+            Ui.Answer("MessageBoxForm", box => { Ui.ChooseFiles(saved); Ui.Click(box, "Yes"); });
+            form.Close();
+            Assert.Contains("[3; 4; 10; 12] Rect_label: car", File.ReadAllText(saved));
+            Assert.True(form.IsDisposed);
+        }
     }
 }

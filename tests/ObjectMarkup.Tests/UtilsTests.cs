@@ -13,6 +13,8 @@ namespace ObjectMarkup.Tests
         private const string Road = "Poly_id: 1 Poly_coordinates: 4 [2; 2],[38; 2],[38; 28],[2; 28] Poly_label: road Poly_DrawIndex: 0";
         private const string Car = "Poly_id: 2 Poly_coordinates: 4 [10; 10],[20; 10],[20; 20],[10; 20] Poly_label: car Poly_DrawIndex: 1";
 
+        private const string Hole = "rootPoly_id: 1 Poly_coordinates: 4 [25; 5],[35; 5],[35; 15],[25; 15] Poly_label: _background_\n";
+
         /// <summary>An image folder, a markup file of a road with a car on it, and a scheme.</summary>
         private static (string images, string markup, string scheme) Dataset(string imagesParent = null, string images = null)
         {
@@ -45,14 +47,17 @@ namespace ObjectMarkup.Tests
         {
             var form = Ui.NewForm();
             var (images, markup, scheme) = Dataset();
+            File.AppendAllText(markup, Hole);
             string masks = Ui.NewDir();
 
             Ui.Call(form, "GenerateMask", images, markup, scheme, masks);
 
             string mask = Path.Combine(masks, "frame_0.png");
             Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(mask, 15, 15));
-            Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 15));
+            Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 22));
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(mask, 0, 0));
+            // The road's hole is left black.
+            Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(mask, 30, 10));
             var json = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(scheme), "ColorScheme.json")));
             Assert.Equal(new[] { "road", "car", "IgnoreClass" }, json["ColorScheme"].Select(c => (string)c["Name"]));
         }
@@ -62,7 +67,7 @@ namespace ObjectMarkup.Tests
         {
             var form = Ui.NewForm();
             var (images, markup, scheme) = Dataset();
-            File.AppendAllText(markup, "rootPoly_id: 1 Poly_coordinates: 4 [25; 5],[35; 5],[35; 15],[25; 15] Poly_label: _background_\n");
+            File.AppendAllText(markup, Hole);
             string masks = Ui.NewDir();
             Ui.Call(form, "saveBMPToolStripMenuItem_Click", null, null);
             Ui.Call(form, "useIgnoreLabelToolStripMenuItem_Click", null, null);
@@ -75,6 +80,8 @@ namespace ObjectMarkup.Tests
             // The car's border is drawn in black instead of its class colour.
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(mask, 21, 15));
             Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 22));
+            // Without InsidePolygon the hole is painted as road.
+            Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 10));
         }
 
         [Fact]

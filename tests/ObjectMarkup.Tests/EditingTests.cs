@@ -13,11 +13,11 @@ namespace ObjectMarkup.Tests
             new MouseEventArgs(button, 1, (int)System.Math.Round(x * k), (int)System.Math.Round(y * k), 0);
 
         [Fact]
-        public void RectangleIsMadeRenamedAndDeleted()
+        public void RectangleIsMadeMovedCarriedRenamedAndDeleted()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 1, 200, 150);
+            Ui.MakeImages(dir, 3, 200, 150);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             Ui.Call(form, "RectangleToolStripMenuItem_Click", null, null);
             System.Windows.Forms.Application.DoEvents();
@@ -41,6 +41,15 @@ namespace ObjectMarkup.Tests
             var moved = form.framesMarkedObjects.getRectangle(made.Key).rectCoords;
             Assert.Equal(new Point(10, 10), Point.Round(new PointF(moved.X - before.X, moved.Y - before.Y)));
             Assert.Equal(before.Size, moved.Size);
+
+            // Make Start Label here and Make End Label on frame 2 carry the box over frames 0..2.
+            Ui.Call(rectangles, "onMakeStartLabelItem_Click", null, null);
+            form.goToFrame(2);
+            Ui.Call(rectangles, "onMakeEndLabelItem_Click", null, null);
+            Assert.All(form.framesMarkedObjects.framesObjectsArray, frame => Assert.Equal(moved, ((RectangleInfo)frame[made.Key]).rectCoords));
+
+            // Renaming and deleting on frame 2 take the whole appearance.
+            rectangles.MarkedRectanglesArray_MouseMove(null, At(60, 50, k, MouseButtons.None));
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "truck"; Ui.Click(dialog, "OK"); });
             Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
@@ -53,11 +62,11 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void OvalIsMadeRenamedAndDeleted()
+        public void OvalIsMadeCarriedRenamedAndDeleted()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 1, 200, 150);
+            Ui.MakeImages(dir, 3, 200, 150);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             Ui.Call(form, "OvalToolStripMenuItem_Click", null, null);
             System.Windows.Forms.Application.DoEvents();
@@ -75,6 +84,14 @@ namespace ObjectMarkup.Tests
             var made = form.framesMarkedObjects.getOvals().Single();
             Assert.Equal(new[] { "eye" }, form.AllLabels);
 
+            // E on the hovered oval makes it the start label, E on frame 2 ends it there.
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
+            ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.E));
+            form.goToFrame(2);
+            ovals.MarkedOvalClass_MouseMove(null, At(10, 10, k, MouseButtons.None));
+            ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.E));
+            Assert.All(form.framesMarkedObjects.framesObjectsArray, frame => Assert.Equal(made.Value.ovalChord.First, ((OvalInfo)frame[made.Key]).ovalChord.First));
+
             ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "mouth"; Ui.Click(dialog, "OK"); });
             Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
@@ -88,11 +105,11 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void PolygonIsMadeRenamedAndDeleted()
+        public void PolygonIsMadeCarriedRenamedAndDeleted()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 1, 200, 150);
+            Ui.MakeImages(dir, 3, 200, 150);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             Ui.Call(form, "PolyginToolStripMenuItem_Click", null, null);
             System.Windows.Forms.Application.DoEvents();
@@ -113,19 +130,27 @@ namespace ObjectMarkup.Tests
             Assert.Equal(3, made.Value.Polygon.Count);
             Assert.Equal(new[] { "roof" }, form.AllLabels);
 
+            // Ctrl+C on the hovered polygon and Ctrl+V on frame 2 carry a copy there.
+            polygons.MarkedPolygon_MouseMove(null, At(90, 60, k, MouseButtons.None));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.C));
+            form.goToFrame(2);
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.V));
+            var pasted = form.framesMarkedObjects.getPolygons().Single();
+            Assert.Equal(made.Value.Polygon, pasted.Value.Polygon);
+
             polygons.MarkedPolygon_MouseMove(null, At(90, 60, k, MouseButtons.None));
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "wall"; Ui.Click(dialog, "OK"); });
             Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
             polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
-            Assert.Equal("wall", form.framesMarkedObjects.getPolygon(made.Key).label);
-            Assert.Equal(new[] { "wall" }, form.AllLabels);
+            Assert.Equal("wall", form.framesMarkedObjects.getPolygon(pasted.Key).label);
+            Assert.Equal(new[] { "roof", "wall" }, form.AllLabels.OrderBy(l => l));
 
             polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Delete));
             Assert.Empty(form.framesMarkedObjects.getPolygons());
-            Assert.Empty(form.AllLabels);
+            Assert.Equal(new[] { "roof" }, form.AllLabels);
         }
 
-        [Fact]
+[Fact]
         public void FaceIsCarriedAcrossFramesMovedRenamedAndDeleted()
         {
             var form = Ui.NewForm();

@@ -94,7 +94,6 @@ namespace ObjectMarkup.Tests
 
             ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "mouth"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("mouth", form.framesMarkedObjects.getOvals(made.Key).label);
             Assert.Equal(new[] { "mouth" }, form.AllLabels);

@@ -82,6 +82,8 @@ namespace ObjectMarkup.Tests
             form.markedObjectsMainControl.readFromMultipleFiles(MainForm.ImagePaths);
             Assert.Equal(new RectangleF(3, 4, 10, 12), ((RectangleInfo)form.framesMarkedObjects.allFramesObjects[Frame("frame_0.png")][id]).rectCoords);
 
+            // An edit after the save keeps the final save from ending the test run (Application.Exit).
+            form.needHelpToExit = true;
             Ui.Call(form, "FinalSaveToolStripMenuItem_Click", null, null);
             Assert.All(Enumerable.Range(0, 3), i => Assert.True(File.Exists(Path.Combine(dir, $"frame_{i}.txt"))));
             Assert.Equal("", File.ReadAllText(Path.Combine(dir, "frame_2.txt")));
@@ -248,19 +250,45 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void ClosingWithUnsavedMarkupAsksAndSavesBeforeClosing()
         {
-            var (form, dir) = Collection(1);
+            // Saving from the prompt ends the program (Application.Exit), so the window lives in
+            // its own application domain and the other tests keep theirs.
+            var domain = System.AppDomain.CreateDomain("exit prompt", null, System.AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var window = (ExitPromptWindow)domain.CreateInstanceAndUnwrap(typeof(ExitPromptWindow).Assembly.FullName, typeof(ExitPromptWindow).FullName);
+                Assert.False(window.CloseAnswering("Cancel", null));
+                string saved = Path.Combine(Ui.NewDir(), "saved.txt");
+                Assert.True(window.CloseAnswering("Yes", saved));
+                Assert.Contains("[3; 4; 10; 12] Rect_label: car", File.ReadAllText(saved));
+            }
+            finally
+            {
+                System.AppDomain.Unload(domain);
+            }
+        }
+    }
+
+    /// <summary>A main window with unsaved markup, closed by its user.</summary>
+    public class ExitPromptWindow : System.MarshalByRefObject
+    {
+        private readonly MainForm form;
+
+        public ExitPromptWindow()
+        {
+            form = Ui.NewForm();
+            string dir = Ui.NewDir();
+            Ui.MakeImages(dir, 1);
+            Ui.Call(form, "LoadAllImagesFromFolder", dir);
             form.markedObjectsMainControl.changeMarkupType(MarkedObjectsMainControl.MarkupType.Rectangle);
             form.framesMarkedObjects.addObject(new RectangleInfo { rectCoords = new RectangleF(3, 4, 10, 12), label = "car" });
+        }
 
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Cancel"));
+        /// <summary>Closes the window, answers the save prompt, and tells whether it closed.</summary>
+        public bool CloseAnswering(string answer, string savePath)
+        {
+            Ui.Answer("MessageBoxForm", box => { if (savePath != null) Ui.ChooseFiles(savePath); Ui.Click(box, answer); });
             form.Close();
-            Assert.False(form.IsDisposed);
-
-            string saved = Path.Combine(Ui.NewDir(), "saved.txt");
-            Ui.Answer("MessageBoxForm", box => { Ui.ChooseFiles(saved); Ui.Click(box, "Yes"); });
-            form.Close();
-            Assert.Contains("[3; 4; 10; 12] Rect_label: car", File.ReadAllText(saved));
-            Assert.True(form.IsDisposed);
+            return form.IsDisposed;
         }
     }
 }

@@ -32,6 +32,9 @@ namespace ObjectMarkup.Tests
             Settings.PolygonColorScheme.ColorScheme.Clear();
             Settings.PolygonColorScheme.Priority.Clear();
             WatchForStuckDialogs();
+            // Answers that an earlier test left waiting would answer this test's dialogs.
+            pending.ForEach(t => t.Dispose());
+            pending.Clear();
             var form = new MainForm();
             form.Show();
             System.Windows.Forms.Application.DoEvents();
@@ -97,6 +100,7 @@ namespace ObjectMarkup.Tests
         public static void Answer(string formTypeName, Action<System.Windows.Forms.Form> act)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 20 };
+            pending.Add(timer);
             DateTime? shown = null;
             timer.Tick += (s, e) =>
             {
@@ -107,6 +111,7 @@ namespace ObjectMarkup.Tests
                 if (form != null && DateTime.Now - shown > TimeSpan.FromMilliseconds(300))
                 {
                     answered.Add(form);
+                    pending.Remove(timer);
                     timer.Stop();
                     timer.Dispose();
                     act(form);
@@ -114,6 +119,8 @@ namespace ObjectMarkup.Tests
             };
             timer.Start();
         }
+
+        private static readonly System.Collections.Generic.List<System.Windows.Forms.Timer> pending = new System.Collections.Generic.List<System.Windows.Forms.Timer>();
 
         private static readonly System.Collections.Generic.HashSet<System.Windows.Forms.Form> answered = new System.Collections.Generic.HashSet<System.Windows.Forms.Form>();
 

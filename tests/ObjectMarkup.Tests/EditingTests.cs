@@ -62,7 +62,7 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void OvalIsMadeCarriedRenamedAndDeleted()
+        public void OvalIsMadeMovedCarriedRenamedAndDeleted()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
@@ -84,15 +84,26 @@ namespace ObjectMarkup.Tests
             var made = form.framesMarkedObjects.getOvals().Single();
             Assert.Equal(new[] { "eye" }, form.AllLabels);
 
+            // The centre handle of the hovered oval drags the whole oval.
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 60, k, MouseButtons.None));
+            System.Windows.Forms.Application.DoEvents();
+            var before = made.Value.ovalChord;
+            ovals.MarkedOvalClass_MouseDown(null, At(80, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(90, 70, k));
+            ovals.MarkedOvalClass_MouseUp(null, At(90, 70, k));
+            var moved = form.framesMarkedObjects.getOvals(made.Key).ovalChord;
+            Assert.Equal(new Point(10, 10), Point.Round(new PointF(moved.First.X - before.First.X, moved.First.Y - before.First.Y)));
+            Assert.Equal(new Point(10, 10), Point.Round(new PointF(moved.Second.X - before.Second.X, moved.Second.Y - before.Second.Y)));
+
             // E on the hovered oval makes it the start label, E on frame 2 ends it there.
-            ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
+            ovals.MarkedOvalClass_MouseMove(null, At(90, 72, k, MouseButtons.None));
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.E));
             form.goToFrame(2);
             ovals.MarkedOvalClass_MouseMove(null, At(10, 10, k, MouseButtons.None));
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.E));
             Assert.All(form.framesMarkedObjects.framesObjectsArray, frame => Assert.Equal(made.Value.ovalChord.First, ((OvalInfo)frame[made.Key]).ovalChord.First));
 
-            ovals.MarkedOvalClass_MouseMove(null, At(80, 62, k, MouseButtons.None));
+            ovals.MarkedOvalClass_MouseMove(null, At(90, 72, k, MouseButtons.None));
             Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "mouth"; Ui.Click(dialog, "OK"); });
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("mouth", form.framesMarkedObjects.getOvals(made.Key).label);
@@ -104,7 +115,7 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void PolygonIsMadeCarriedRenamedAndDeleted()
+        public void PolygonIsMadeEditedCarriedRenamedAndDeleted()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
@@ -128,6 +139,14 @@ namespace ObjectMarkup.Tests
             var made = form.framesMarkedObjects.getPolygons().Single();
             Assert.Equal(3, made.Value.Polygon.Count);
             Assert.Equal(new[] { "roof" }, form.AllLabels);
+
+            // A click opens the polygon for editing, a point is dragged, and E keeps the change.
+            polygons.MarkedPolygon_MouseClick(null, At(90, 60, k));
+            polygons.MarkedPolygon_MouseDown(null, At(140, 40, k));
+            polygons.MarkedPolygon_MouseMove(null, At(150, 30, k));
+            polygons.MarkedPolygon_MouseUp(null, At(150, 30, k));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.E));
+            Assert.Contains(new PointF(150, 30), form.framesMarkedObjects.getPolygon(made.Key).Polygon);
 
             // Ctrl+C on the hovered polygon and Ctrl+V on frame 2 carry a copy there.
             polygons.MarkedPolygon_MouseMove(null, At(90, 60, k, MouseButtons.None));

@@ -12,20 +12,38 @@ namespace ObjectMarkup.Tests
         private static MouseEventArgs At(float x, float y, float k, MouseButtons button = MouseButtons.Left) =>
             new MouseEventArgs(button, 1, (int)System.Math.Round(x * k), (int)System.Math.Round(y * k), 0);
 
-        [Fact]
-        public void RectangleIsMadeMovedCarriedRenamedAndDeleted()
+        /// <summary>
+        /// A window on three 200x150 frames in the markup type this menu item picks, and the scale
+        /// of its markup control, which is set when the control first paints.
+        /// </summary>
+        private static (MainForm, float) Window(string markupTypeMenuItem)
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
             Ui.MakeImages(dir, 3, 200, 150);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
-            Ui.Call(form, "RectangleToolStripMenuItem_Click", null, null);
+            Ui.Call(form, markupTypeMenuItem, null, null);
             System.Windows.Forms.Application.DoEvents();
-            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
-            float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
+            return (form, form.markedObjectsMainControl.markedPolygonControl.resizeCoef);
+        }
 
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "car"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+        /// <summary>Answers the label dialog with this label, and a new label's warning with Yes.</summary>
+        private static void AnswerLabel(string label, bool isNew)
+        {
+            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = label; Ui.Click(dialog, "OK"); });
+            if (isNew)
+            {
+                Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            }
+        }
+
+        [Fact]
+        public void RectangleIsMadeMovedCarriedRenamedAndDeleted()
+        {
+            var (form, k) = Window("RectangleToolStripMenuItem_Click");
+            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
+
+            AnswerLabel("car", isNew: true);
             rectangles.MarkedRectanglesArray_MouseDown(null, At(20, 20, k));
             rectangles.MarkedRectanglesArray_MouseMove(null, At(80, 60, k));
             rectangles.MarkedRectanglesArray_MouseUp(null, At(80, 60, k));
@@ -50,8 +68,7 @@ namespace ObjectMarkup.Tests
 
             // Renaming and deleting on frame 2 take the whole appearance.
             rectangles.MarkedRectanglesArray_MouseMove(null, At(60, 50, k, MouseButtons.None));
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "truck"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            AnswerLabel("truck", isNew: true);
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("truck", form.framesMarkedObjects.getRectangle(made.Key).label);
             Assert.Equal(new[] { "truck" }, form.AllLabels);
@@ -64,22 +81,15 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void OvalIsMadeMovedCarriedRenamedAndDeleted()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 3, 200, 150);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
-            Ui.Call(form, "OvalToolStripMenuItem_Click", null, null);
-            System.Windows.Forms.Application.DoEvents();
+            var (form, k) = Window("OvalToolStripMenuItem_Click");
             var ovals = form.markedObjectsMainControl.markedOvalControl;
-            float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
 
             // A dragged chord, then a move that sets the width, then a click that asks for the label.
             ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
             ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
             ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
             ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "eye"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            AnswerLabel("eye", isNew: true);
             ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
             var made = form.framesMarkedObjects.getOvals().Single();
             Assert.Equal(new[] { "eye" }, form.AllLabels);
@@ -104,7 +114,7 @@ namespace ObjectMarkup.Tests
             Assert.All(form.framesMarkedObjects.framesObjectsArray, frame => Assert.Equal(made.Value.ovalChord.First, ((OvalInfo)frame[made.Key]).ovalChord.First));
 
             ovals.MarkedOvalClass_MouseMove(null, At(90, 72, k, MouseButtons.None));
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "mouth"; Ui.Click(dialog, "OK"); });
+            AnswerLabel("mouth", isNew: false);
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("mouth", form.framesMarkedObjects.getOvals(made.Key).label);
             Assert.Equal(new[] { "mouth" }, form.AllLabels);
@@ -117,14 +127,8 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void PolygonIsMadeEditedCarriedRenamedAndDeleted()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 3, 200, 150);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
-            Ui.Call(form, "PolyginToolStripMenuItem_Click", null, null);
-            System.Windows.Forms.Application.DoEvents();
+            var (form, k) = Window("PolyginToolStripMenuItem_Click");
             var polygons = form.markedObjectsMainControl.markedPolygonControl;
-            float k = polygons.resizeCoef;
 
             // W starts a new outline, each press adds a point, E asks for the label.
             polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.W));
@@ -133,8 +137,7 @@ namespace ObjectMarkup.Tests
                 polygons.MarkedPolygon_MouseDown(null, At(x, y, k));
                 polygons.MarkedPolygon_MouseUp(null, At(x, y, k));
             }
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "roof"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            AnswerLabel("roof", isNew: true);
             polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.E));
             var made = form.framesMarkedObjects.getPolygons().Single();
             Assert.Equal(3, made.Value.Polygon.Count);
@@ -157,8 +160,7 @@ namespace ObjectMarkup.Tests
             Assert.Equal(made.Value.Polygon, pasted.Value.Polygon);
 
             polygons.MarkedPolygon_MouseMove(null, At(90, 60, k, MouseButtons.None));
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "wall"; Ui.Click(dialog, "OK"); });
-            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+            AnswerLabel("wall", isNew: true);
             polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("wall", form.framesMarkedObjects.getPolygon(pasted.Key).label);
             Assert.Equal(new[] { "roof", "wall" }, form.AllLabels.OrderBy(l => l));
@@ -171,14 +173,8 @@ namespace ObjectMarkup.Tests
 [Fact]
         public void FaceIsCarriedAcrossFramesMovedRenamedAndDeleted()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 3, 200, 150);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
-            Ui.Call(form, "FaceToolStripMenuItem_Click", null, null);
-            System.Windows.Forms.Application.DoEvents();
+            var (form, k) = Window("FaceToolStripMenuItem_Click");
             var faces = form.markedObjectsMainControl.markedFaceControl;
-            float k = form.markedObjectsMainControl.markedPolygonControl.resizeCoef;
 
             // Ten clicks place the start label; on frame 2 it is dragged 20 px right by its edge,
             // and Make End Label fills frames 0..2 in between.
@@ -206,7 +202,7 @@ namespace ObjectMarkup.Tests
             Assert.Equal(new Point(80, 30), Point.Round(face.Value.faceCoords[0]));
             Assert.Equal(new Point(90, 40), Point.Round(face.Value.faceCoords[1]));
 
-            Ui.Answer("SetMarkupObjectForm", dialog => { ((SetMarkupObjectForm)dialog).LabelText = "person"; Ui.Click(dialog, "OK"); });
+            AnswerLabel("person", isNew: false);
             Ui.Call(faces, "onRenameMenuItem_Click", null, null);
             Assert.Equal("person", form.framesMarkedObjects.getFace(face.Key).label);
             Assert.Equal(new[] { "Face", "person" }, form.AllLabels.OrderBy(l => l));

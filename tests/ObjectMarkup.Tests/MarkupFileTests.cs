@@ -50,7 +50,7 @@ namespace ObjectMarkup.Tests
             $"Face_id: {id} Face_coordinates: [10 20; 12 20; 14 20; 20 20; 22 20; 24 20; 17 25; 12 30; 17 30; 22 30] Face_label: {label}";
 
         /// <summary>A window with a loaded collection of frame_0.png ... in a fresh folder.</summary>
-        private static (MainForm, string) Collection(int count)
+        internal static (MainForm, string) Collection(int count)
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
@@ -275,10 +275,7 @@ namespace ObjectMarkup.Tests
 
         public ExitPromptWindow()
         {
-            form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 1);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            (form, _) = MarkupFileTests.Collection(1);
             form.markedObjectsMainControl.changeMarkupType(MarkedObjectsMainControl.MarkupType.Rectangle);
             form.framesMarkedObjects.addObject(new RectangleInfo { rectCoords = new RectangleF(3, 4, 10, 12), label = "car" });
         }

@@ -67,8 +67,8 @@ namespace MarkedMarkup
         }
 
         /// <summary>
-        /// Must be called again after any method that replaces entries of allFramesObjects (the
-        /// save and load methods), or currObjects keeps pointing at the old dictionary.
+        /// Also called at the end of the methods that replace entries of allFramesObjects (the
+        /// save and load methods), so currObjects never keeps pointing at an old dictionary.
         /// </summary>
         public void goToFrame(int currFrame)
         {
@@ -610,6 +610,7 @@ namespace MarkedMarkup
                     allFramesObjects[i].Add(item.Key, item.Value);
                 }
             }
+            goToFrame(currentFrame);
 
             using (var sw = new StreamWriter(outFileName))
             {
@@ -930,6 +931,7 @@ namespace MarkedMarkup
                 var sortFrame = new SortedDictionary<int, ObjectInfo>(allFramesObjects[i]);
                 allFramesObjects[i] = sortFrame.ToDictionary(z => z.Key, y => y.Value);
             }
+            goToFrame(currentFrame);
         }
 
         /// <summary>

@@ -79,6 +79,42 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
+        public void EditsAfterASaveAndASecondLoadAreWhatTheFrameShows()
+        {
+            var (form, k) = Window("RectangleToolStripMenuItem_Click");
+            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
+            void Draw(int x, int y, string label, bool isNew)
+            {
+                AnswerLabel(label, isNew);
+                rectangles.MarkedRectanglesArray_MouseDown(null, At(x, y, k));
+                rectangles.MarkedRectanglesArray_MouseMove(null, At(x + 40, y + 30, k));
+                rectangles.MarkedRectanglesArray_MouseUp(null, At(x + 40, y + 30, k));
+            }
+            string Save()
+            {
+                string path = System.IO.Path.Combine(Ui.NewDir(), "saved.txt");
+                Ui.ChooseFiles(path);
+                form.SaveInSingleFileToolStripMenuItem_Click(null, null);
+                return path;
+            }
+
+            Draw(20, 20, "car", isNew: true);
+            int firstId = form.framesMarkedObjects.getRectangles().Keys.Single();
+            string first = Save();
+            Draw(120, 20, "car", isNew: false);
+            rectangles.MarkedRectanglesArray_MouseMove(null, At(40, 35, k, MouseButtons.None));
+            rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Delete));
+            var shown = form.framesMarkedObjects.getRectangles().Single();
+            string second = Save();
+            Assert.Equal(new[] { shown.Value.ToString(shown.Key) }, System.IO.File.ReadAllLines(second).Where(l => l.StartsWith("Rect_id: ")));
+
+            // A second load on the same frame shows only its own file's objects.
+            Ui.Call(form, "loadMarkupFile", second, true);
+            Ui.Call(form, "loadMarkupFile", first, true);
+            Assert.Equal(firstId, form.framesMarkedObjects.getRectangles().Keys.Single());
+        }
+
+        [Fact]
         public void OvalIsMadeMovedCarriedRenamedAndDeleted()
         {
             var (form, k) = Window("OvalToolStripMenuItem_Click");

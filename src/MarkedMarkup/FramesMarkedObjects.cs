@@ -831,6 +831,7 @@ namespace MarkedMarkup
                 int currentFrameNumber = framesShortNamesList.FindIndex(i => i == substrings[1]);
 
                 int lineIndex = 1;
+                int mergedPolygonId = -1;
                 while (sr.Peek() >= 0)
                 {
                     s = sr.ReadLine();
@@ -898,11 +899,15 @@ namespace MarkedMarkup
                             {
                                 var newid = Id.getId();
                                 Console.WriteLine(String.Format("get_id: {0}", newid));
+                                // It is drawn after the polygons already on its frame.
+                                polygonInfo.DrawIndex = getPolygons(allFramesObjects[currentFrameNumber]).Values.Select(p => p.DrawIndex).DefaultIfEmpty(-1).Max() + 1;
                                 allFramesObjects[currentFrameNumber].Add(newid, polygonInfo);
+                                mergedPolygonId = newid;
                             }
                             else
                             {
                                 allFramesObjects[currentFrameNumber].Add(polygonId, polygonInfo);
+                                Id.incrementId(polygonId);
                             }
                         }
                         lineIndex++;
@@ -913,8 +918,9 @@ namespace MarkedMarkup
                         int polygonId;
                         int.TryParse(substrings[2], out polygonId);
                         // A rootPoly line adds to a polygon loaded earlier under the same id on
-                        // this frame and throws when that polygon is absent.
-                        allFramesObjects[currentFrameNumber][polygonId].Load(substrings);
+                        // this frame (when merging, the fresh id that polygon took) and throws when
+                        // that polygon is absent.
+                        allFramesObjects[currentFrameNumber][clearFirst ? polygonId : mergedPolygonId].Load(substrings);
                     }
                     else
                     {

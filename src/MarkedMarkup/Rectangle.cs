@@ -461,11 +461,19 @@ namespace MarkedMarkup
         }
 
         /// <summary>
-        /// Ovals always report an empty bounding rectangle.
+        /// The box that bounds the ellipse as DrawOval draws it: centred at the chord's midpoint,
+        /// the chord's length along the chord and Width across it.
         /// </summary>
         public override RectangleF GetBoundingRectangle()
         {
-            return new RectangleF(0,0,0,0);
+            float a = ovalChord.First.X - ovalChord.Second.X;
+            float b = ovalChord.First.Y - ovalChord.Second.Y;
+            float focal = (float)Math.Sqrt(a * a + b * b);
+            double angle = Oval.calculateAngle(ovalChord.First, ovalChord.Second) * Math.PI / 180;
+            float halfWidth = (float)Math.Sqrt(Math.Pow(ovalChord.Width / 2 * Math.Cos(angle), 2) + Math.Pow(focal / 2 * Math.Sin(angle), 2));
+            float halfHeight = (float)Math.Sqrt(Math.Pow(ovalChord.Width / 2 * Math.Sin(angle), 2) + Math.Pow(focal / 2 * Math.Cos(angle), 2));
+            float centerX = (ovalChord.First.X + ovalChord.Second.X) / 2, centerY = (ovalChord.First.Y + ovalChord.Second.Y) / 2;
+            return new RectangleF(centerX - halfWidth, centerY - halfHeight, halfWidth * 2, halfHeight * 2);
         }
 
         public override Object Clone()

@@ -108,6 +108,16 @@ namespace ObjectMarkup.Tests
             var texts = Directory.GetFiles(Path.Combine(full, "car"), "*.txt").Select(File.ReadAllText).ToList();
             Assert.Equal(2, Directory.GetFiles(Path.Combine(full, "car"), "*.png").Length);
             Assert.Contains(texts, t => t.StartsWith("Rect_id: ") && t.Contains("[3; 4; 10; 12] Rect_label: car"));
+
+            // An oval's crop is the box that bounds it.
+            form.markedObjectsMainControl.changeMarkupType(MarkedObjectsMainControl.MarkupType.Oval);
+            form.framesMarkedObjects.addObject(new OvalInfo { label = "eye", ovalChord = new Oval { First = new PointF(10, 20), Second = new PointF(50, 20), Width = 16 } });
+            string ovalCrops = Ui.NewDir();
+            form.markedObjectsMainControl.saveCroppedImages(MainForm.ImagePaths, ovalCrops);
+            using (var crop = new Bitmap(Directory.GetFiles(ovalCrops).Single()))
+            {
+                Assert.Equal(new Size(40, 16), crop.Size);
+            }
         }
 
         [Fact]
@@ -178,22 +188,30 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void AddedMarkupMergesAndGivesPolygonsNewIds()
+        public void AddedPolygonMarkupMergesWithNewIdsAndDrawIndexesThatSurviveASaveAndLoad()
         {
             var (form, dir) = Collection(1);
-            string line = "Poly_id: 5 Poly_coordinates: 3 [1; 1],[9; 1],[9; 9] Poly_label: road Poly_DrawIndex: 0";
-            string first = MarkupFile(Info, "Frame_name: frame_0.png Frame_number: 0", line);
+            // The first file's ids are the ones a new program would hand out next.
+            int next = Id.getId() + 1;
+            string line = "Poly_id: {0} Poly_coordinates: 3 [1; 1],[9; 1],[9; 9] Poly_label: {1} Poly_DrawIndex: {2}";
+            string first = MarkupFile(Info, "Frame_name: frame_0.png Frame_number: 0", string.Format(line, next, "road", 0), string.Format(line, next + 1, "road", 1));
             string scheme = Path.Combine(Ui.NewDir(), "scheme.pcs");
             File.WriteAllText(scheme, "road:(10,20,30):0\nsky:(0,0,200):1\n");
             Ui.ChooseFiles(scheme);
             Ui.Call(form, "loadMarkupFile", first, true);
-            Ui.ChooseFilesThen(() => Ui.ChooseFiles(scheme), MarkupFile(Info, "Frame_name: frame_0.png Frame_number: 0", line.Replace("road", "sky")));
+            Ui.ChooseFilesThen(() => Ui.ChooseFiles(scheme), MarkupFile(Info, "Frame_name: frame_0.png Frame_number: 0", string.Format(line, 7, "sky", 0)));
 
             Ui.Call(form, "addMarkupToolStripMenuItem_Click", null, null);
 
             var frame = form.framesMarkedObjects.allFramesObjects[0];
-            Assert.Equal(new[] { "road", "sky" }, frame.Values.Select(o => o.label).OrderBy(l => l));
-            Assert.Equal(2, frame.Keys.Distinct().Count());
+            Assert.Equal(new[] { "road", "road", "sky" }, frame.Values.Select(o => o.label).OrderBy(l => l));
+            string saved = Path.Combine(Ui.NewDir(), "saved.txt");
+            Ui.ChooseFiles(saved);
+            form.SaveInSingleFileToolStripMenuItem_Click(null, null);
+            Ui.ChooseFiles(scheme);
+            Ui.Call(form, "loadMarkupFile", saved, true);
+            form.goToFrame(0);
+            Assert.Equal(3, form.framesMarkedObjects.getPolygons().Values.Select(p => p.DrawIndex).Distinct().Count());
         }
 
         [Fact]

@@ -290,18 +290,17 @@ namespace MarkedMarkup
             // ImageHeadfodler is set before filtering. It keeps the new folder even when no images
             // are found and the method returns early.
             ImageHeadfodler = folderPath;
-            ImagePaths = Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories);
+            string[] allPaths = Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories);
             List<string> imgPaths = new List<string>();
-            foreach (var framePath in ImagePaths)
+            foreach (var framePath in allPaths)
             {
                 if (Path.GetExtension(framePath).ToLower() == ".png" || Path.GetExtension(framePath).ToLower() == ".jpg" || Path.GetExtension(framePath).ToLower() == ".bmp")
                     imgPaths.Add(framePath);
             }
-            ImagePaths = imgPaths.ToArray();
-            // With no images, ImagePaths is left as an empty array and nothing is reloaded. The
-            // previous frames and markup stay on screen.
-            if (ImagePaths.Length == 0)
+            // With no images nothing is reloaded: the previous collection, frames and markup stay.
+            if (imgPaths.Count == 0)
             { MessageBox.Show("Images not found."); return; }
+            ImagePaths = imgPaths.ToArray();
 
             // Collection parameters are loaded first, then the per-image markup, then the
             // occurrence display built from it. Frame 0 is shown last.
@@ -346,7 +345,7 @@ namespace MarkedMarkup
 
             if (!CallExe.run("BrarovelFacelogoCppExe.exe", args, true, PathTempFilesDirectory + "\\frame_file_names.txt"))
             {
-                throw new Exception("Unable to save images of avi on hard disk\n");
+                throw new SystemException("Unable to save images of avi on hard disk\n");
             }
         }
 

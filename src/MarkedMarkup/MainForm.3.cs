@@ -26,10 +26,10 @@ namespace MarkedMarkup {
       if (e.Modifiers == Keys.None && e.KeyData == Keys.Escape) {
         this.panel1.Controls.Remove(findImageComboBox);
       } else if (e.Modifiers == Keys.None && e.KeyData == Keys.Enter) {
-        String toFind = findImageComboBox.SelectedText;
+        String toFind = findImageComboBox.Text;
 
         //Ищет первый кадр последовательности которого совпадает по имени с выбранным
-        String foundFilename = ImagePaths.ToList().Find(item => Path.GetFileNameWithoutExtension(item) == findImageComboBox.SelectedText);
+        String foundFilename = ImagePaths.ToList().Find(item => Path.GetFileNameWithoutExtension(item) == toFind);
 
         // When nothing is found, foundFilename is null, IndexOf returns -1, and goToFrame still
         // receives that -1 after the message.
@@ -237,12 +237,11 @@ namespace MarkedMarkup {
         }
 
 
-        ImagePaths = tempImagePaths.ToArray(); 
-
         //2.3 if  size >0 -> Visible = true and isUse = true
-        //3.4 else Message, visible = false, isUse = false
+        //3.4 else Message, visible = false, isUse = false; the loaded frames stay
 
-        if (ImagePaths.Count() > 0) {
+        if (tempImagePaths.Count() > 0) {
+          ImagePaths = tempImagePaths.ToArray();
           PairCollection_isUse = true;
           PairCollection_SettingPanel.Visible = true;
           loadImageCollectionParameters();
@@ -273,7 +272,7 @@ namespace MarkedMarkup {
       float tmp = PairCollection_trackBar.Value / 100.0f;
       PairCollection_overlayMixCoef = tmp;
       markedObjectsMainControl.Focus();
-      markedObjectsMainControl.Update();
+      markedObjectsMainControl.Refresh();
     }
 
 

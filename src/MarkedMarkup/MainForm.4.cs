@@ -24,7 +24,7 @@ namespace MarkedMarkup
             PairCollection_offsetXY.X = decimal.ToInt32(PairCollection_OffsetXnumericUpDown.Value);
             // Preview Update
             markedObjectsMainControl.Focus();
-            markedObjectsMainControl.Update();
+            markedObjectsMainControl.Refresh();
         }
         
         private void PairCollection_OffsetYnumericUpDown_ValueChanged(object sender, EventArgs e)
@@ -32,7 +32,7 @@ namespace MarkedMarkup
             PairCollection_offsetXY.Y = decimal.ToInt32(PairCollection_OffsetYnumericUpDown.Value);
             // Preview Update
             markedObjectsMainControl.Focus();
-            markedObjectsMainControl.Update();
+            markedObjectsMainControl.Refresh();
         }
 
         private void PairCollection_OffsetWnumericUpDown_ValueChanged(object sender, EventArgs e)
@@ -40,7 +40,7 @@ namespace MarkedMarkup
             PairCollection_offsetWH.X = decimal.ToInt32(PairCollection_OffsetWnumericUpDown.Value);
             // Preview Update
             markedObjectsMainControl.Focus();
-            markedObjectsMainControl.Update();
+            markedObjectsMainControl.Refresh();
         }
 
         private void PairCollection_OffsetHnumericUpDown_ValueChanged(object sender, EventArgs e)
@@ -48,7 +48,7 @@ namespace MarkedMarkup
             PairCollection_offsetWH.Y = decimal.ToInt32(PairCollection_OffsetHnumericUpDown.Value);
             // Preview Update
             markedObjectsMainControl.Focus();
-            markedObjectsMainControl.Update();
+            markedObjectsMainControl.Refresh();
         }
 
         private void toMaskrcnnFormatBatchToolStripMenuItem_Click(object sender, EventArgs e)

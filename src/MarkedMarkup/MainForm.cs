@@ -325,7 +325,7 @@ namespace MarkedMarkup
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Multiselect = true;
             openFileDialog.Filter = "Image Files (*.jpeg, *.bmp, *.jpg, *.png)" +
-                    "|*.jpeg,*.bmp;*.jpg;*.png" +
+                    "|*.jpeg;*.bmp;*.jpg;*.png" +
                     "|All Files (*.*)|*.*";
             openFileDialog.Title = "Select image collection";
 
@@ -375,16 +375,12 @@ namespace MarkedMarkup
                     }
                 }
 
-                // ImagePaths is replaced even when no unmarked image is found, so the previous
-                // collection's paths are lost while the rest of the form still reflects it.
-                ImagePaths = NoFoundMarkup.ToArray();
-
-                // With nothing left to load, the collection parameters are not reset and no frame
-                // is shown.
+                // With nothing left to load, the previous collection stays loaded as it was.
                 if (NoFoundMarkup.Count < 1) {
                     MessageBox.Show("No unmarked images was found from selected", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else {
+                    ImagePaths = NoFoundMarkup.ToArray();
                     loadImageCollectionParameters();
                     markedObjectsMainControl.readFromMultipleFiles(ImagePaths);
 
@@ -676,8 +672,7 @@ namespace MarkedMarkup
                     this.Enabled = false;
                     ImagesFromAVI(dialogForm.AVIFile, dialogForm.OutFolder,
                                   dialogForm.AspectRatio, dialogForm.FramesRange);
-                    // If extraction throws, this line is skipped and the form stays disabled; the
-                    // catch only shows the message.
+                    // If extraction throws, this line is skipped and the catch enables the form.
                     this.Enabled = true;
 
                     // Load frame paths from TempFile form
@@ -714,6 +709,7 @@ namespace MarkedMarkup
                 }
             }
             catch (SystemException SE) {
+                this.Enabled = true;
                 MessageBox.Show(SE.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }

@@ -193,11 +193,11 @@ namespace MarkedMarkup
                     cm.Matrix33 = parentForm.PairCollection_overlayMixCoef;
                     ImageAttributes ia = new ImageAttributes();
                     ia.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-                    // Both width and height are stretched by offsetWH.X. The integer division by
-                    // 100 truncates first: a 350 px width with X=10 gives 350 + 3*10 = 380.
+                    // The width is stretched by offsetWH.X and the height by offsetWH.Y. The integer
+                    // division by 100 truncates first: a 350 px width with X=10 gives 350 + 3*10 = 380.
                     Rectangle r = new Rectangle(ClientRectangle.X, ClientRectangle.Y,
                                                      ClientRectangle.Width + (ClientRectangle.Width / 100 * parentForm.PairCollection_offsetWH.X),
-                                                     ClientRectangle.Height + (ClientRectangle.Height / 100 * parentForm.PairCollection_offsetWH.X)
+                                                     ClientRectangle.Height + (ClientRectangle.Height / 100 * parentForm.PairCollection_offsetWH.Y)
                         );
                     // The source origin is shifted by offsetXY, which offsets the mask against the
                     // frame.

@@ -33,19 +33,57 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
-        public void FolderWithoutImagesKeepsTheCollectionAndSaysSo()
+        public void LoadsThatFindNothingSaySoAndKeepTheCollection()
+        {
+            var form = Ui.NewForm();
+            string dir = Ui.NewHomeDir();
+            string[] images = Ui.MakeImages(dir, 2);
+            foreach (string image in images)
+            {
+                File.WriteAllText(Path.ChangeExtension(image, ".txt"), Rect + "\n");
+            }
+            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            void AnswerMessage() => Ui.Answer("MessageBoxForm", box => Ui.Click(box, "OK"));
+            void StillLoaded()
+            {
+                Assert.Equal(images, MainForm.ImagePaths.OrderBy(p => p));
+                Ui.Call(form, "nextFrameBtn_Click", null, null);
+                Assert.EndsWith(".png", form.FramePathLabel.Text);
+            }
+
+            AnswerMessage();
+            Ui.Call(form, "LoadAllImagesFromFolder", Ui.NewDir());
+            StillLoaded();
+
+            // Every chosen image has markup.
+            Ui.ChooseFiles(images);
+            AnswerMessage();
+            Ui.Call(form, "LoadUnmarkedImagesToolStripMenuItem_Click", null, null);
+            StillLoaded();
+
+            // No colorMap / depthMap pairs.
+            Ui.ChooseHomeFolder(dir);
+            AnswerMessage();
+            Ui.Call(form, "loadFromPairListbetaToolStripMenuItem_Click", null, null);
+            StillLoaded();
+        }
+
+        [Fact]
+        public void TypedFrameNameIsFound()
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 2);
+            Ui.MakeImages(dir, 3);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
-            string shown = null;
-            Ui.Answer("MessageBoxForm", box => { shown = box.Controls.OfType<Label>().FirstOrDefault()?.Text ?? box.Text; Ui.Click(box, "OK"); });
+            Ui.Call(form, "FramePathLabel_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            var box = form.panel1.Controls.OfType<ComboBox>().Single();
 
-            Ui.Call(form, "LoadAllImagesFromFolder", Ui.NewDir());
+            // Typed: the caret stands after the text and nothing is selected.
+            box.Text = "frame_2";
+            box.Select(box.Text.Length, 0);
+            Ui.Call(form, "findImageComboBox_keyDown", box, new KeyEventArgs(Keys.Enter));
 
-            Assert.NotNull(shown);
-            Assert.Equal(2, form.framesMarkedObjects.allFramesObjects.Length);
+            Assert.Equal("frame_2.png", Path.GetFileName(form.FramePathLabel.Text));
         }
 
         [Fact]

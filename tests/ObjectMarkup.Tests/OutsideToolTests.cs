@@ -140,15 +140,16 @@ namespace ObjectMarkup.Tests
         {
             var form = Ui.NewForm(inProgramFolder: true);
             string outFolder = Path.Combine(Ui.NewDir(), "frames");
-            Ui.Answer("SaveFramesForm", dialog =>
+            void LoadFrames(int first, int last) => Ui.Answer("SaveFramesForm", dialog =>
             {
                 dialog.Controls["aviTextBox"].Text = OpenCvData + "Megamind.avi";
                 dialog.Controls["folderTextBox"].Text = outFolder;
                 dialog.Controls["ratioTextBox"].Text = "1 / 1";
-                ((NumericUpDown)dialog.Controls["firstFrameUpDown"]).Value = 10;
-                ((NumericUpDown)dialog.Controls["lastFrameUpDown"]).Value = 14;
+                ((NumericUpDown)dialog.Controls["firstFrameUpDown"]).Value = first;
+                ((NumericUpDown)dialog.Controls["lastFrameUpDown"]).Value = last;
                 Ui.Click(dialog, "OK");
             });
+            LoadFrames(10, 14);
 
             Ui.Call(form, "loadFromAVIToolStripMenuItem_Click", null, null);
 
@@ -157,6 +158,15 @@ namespace ObjectMarkup.Tests
             // Cropped to 1 / 1.
             Assert.Equal(form.markedObjectsMainControl.currImage.Width, form.markedObjectsMainControl.currImage.Height);
             Assert.True(form.Enabled);
+
+            // Frames past the clip's end: the tool fails, the user is told, the window stays usable.
+            LoadFrames(5000, 5002);
+            var shown = new System.Collections.Generic.List<string>();
+            Ui.Answer("MessageBoxForm", box => { shown.Add(box.Text); Ui.Answer("MessageBoxForm", next => { shown.Add(next.Text); Ui.Click(next, "OK"); }); Ui.Click(box, "OK"); });
+            Ui.Call(form, "loadFromAVIToolStripMenuItem_Click", null, null);
+            Assert.Equal(new[] { "Error", "Error" }, shown);
+            Assert.True(form.Enabled);
+            Assert.Equal(5, MainForm.ImagePaths.Length);
         }
 
         [Fact]

@@ -292,7 +292,7 @@ namespace MarkedMarkup {
                     goToPrevActiveFrame();
                 }
             }
-            if (useSelectedImageList) {
+            else if (useSelectedImageList) {
                 if (deltaSkip > 0) {
                     if (selectedImageList.Count > selectedImageList_iter + 1) {
                         selectedImageList_iter += 1;

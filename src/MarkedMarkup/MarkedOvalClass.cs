@@ -493,7 +493,7 @@ namespace MarkedMarkup
             {
                 if (startLabel.isOvalSelected && isOvalCreating)
                 {
-                    PointF mouse = new PointF(e.Location.X, e.Location.Y);
+                    PointF mouse = new PointF(e.Location.X / resizeCoef, e.Location.Y / resizeCoef);
                     // Width stage of creation. The chord is fixed, and the width becomes the
                     // perpendicular distance from the mouse to the chord line. For example, with a
                     // chord from (0,0) to (20,0), the midpoint is (10,0) and the unit axis is

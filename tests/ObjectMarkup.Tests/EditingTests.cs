@@ -115,6 +115,27 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
+        public void NextWithTheLabelFilterStopsAtTheNextFrameWithTheLabel()
+        {
+            var (form, k) = Window("RectangleToolStripMenuItem_Click");
+            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
+            foreach (int frame in new[] { 1, 0 })
+            {
+                form.goToFrame(frame);
+                AnswerLabel("ball", isNew: frame == 1);
+                rectangles.MarkedRectanglesArray_MouseDown(null, At(20, 20, k));
+                rectangles.MarkedRectanglesArray_MouseMove(null, At(80, 60, k));
+                rectangles.MarkedRectanglesArray_MouseUp(null, At(80, 60, k));
+            }
+            form.panel2_top.Controls.OfType<CheckBox>().Single(c => (string)c.Tag == "ball").Checked = true;
+            Ui.Call(form, "ToolStripSkiUnmarkedFrames_click", null, null);
+
+            Ui.Call(form, "nextFrameBtn_Click", null, null);
+
+            Assert.Equal("Frame path: " + MainForm.ImagePaths[1], form.FramePathLabel.Text);
+        }
+
+        [Fact]
         public void OvalIsMadeMovedCarriedRenamedAndDeleted()
         {
             var (form, k) = Window("OvalToolStripMenuItem_Click");
@@ -129,6 +150,9 @@ namespace ObjectMarkup.Tests
             ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
             var made = form.framesMarkedObjects.getOvals().Single();
             Assert.Equal(new[] { "eye" }, form.AllLabels);
+            // The width is the mouse's distance from the chord in image pixels, at this zoom too.
+            Assert.NotEqual(1f, k);
+            Assert.Equal(20, System.Math.Round(made.Value.ovalChord.Width));
 
             // The centre handle of the hovered oval drags the whole oval.
             ovals.MarkedOvalClass_MouseMove(null, At(80, 60, k, MouseButtons.None));

@@ -258,7 +258,7 @@ namespace Emgu.CV
             return result;
         }
 
-        private static Bitmap ToBitmap(Cv.Mat mat)
+        internal static Bitmap ToBitmap(Cv.Mat mat)
         {
             var bgr = new Cv.Mat();
             if (mat.Channels() == 1)
@@ -369,6 +369,17 @@ namespace Emgu.CV
 
         public static bool Imwrite(string filename, IInputArray image)
         {
+            // Once System.Drawing has been used in a process, OpenCvSharp's JPEG codec crashes
+            // there, so JPEG files are written through System.Drawing.
+            string extension = System.IO.Path.GetExtension(filename).ToLowerInvariant();
+            if (extension == ".jpg" || extension == ".jpeg")
+            {
+                using (var bitmap = Image<Bgr, byte>.ToBitmap(In(image)))
+                {
+                    bitmap.Save(filename, ImageFormat.Jpeg);
+                }
+                return true;
+            }
             return Cv.Cv2.ImWrite(filename, In(image));
         }
     }

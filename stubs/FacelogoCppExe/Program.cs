@@ -227,13 +227,15 @@ namespace FacelogoCppExe
             }
             var output = frames.Select(f => new List<string>()).ToArray();
             // Each object is followed from every frame where it is given until it is lost or
-            // given again; its template is the part of that frame inside its box.
+            // given again; its template is the part of that frame inside its box. An object given
+            // where a carried track's box overlaps it (IoU at least 0.5) continues that track.
             var active = new Dictionary<int, (Tracked start, Mat template, Rect origin, Rect place)>();
             var images = new Mat[frames.Length];
             for (int i = 0; i < frames.Length; i++)
             {
                 images[i] = Cv2.ImRead(frames[i], ImreadModes.Grayscale);
                 given.TryGetValue(Path.GetFileName(frames[i]), out List<Tracked> here);
+                var carried = new List<int>();
                 foreach (int id in active.Keys.ToList())
                 {
                     if (here != null && here.Any(o => o.Id == id))
@@ -248,16 +250,27 @@ namespace FacelogoCppExe
                         continue;
                     }
                     active[id] = (start, template, origin, next.Value);
-                    output[i].Add(start.Line(next.Value.X - origin.X, next.Value.Y - origin.Y));
+                    carried.Add(id);
                 }
                 foreach (Tracked o in here ?? new List<Tracked>())
                 {
+                    int same = carried.FindIndex(id => IoU(active[id].place, o.Box) >= 0.5);
+                    if (same >= 0)
+                    {
+                        o.Id = carried[same];
+                        carried.RemoveAt(same);
+                    }
                     output[i].Add(o.Line(0, 0));
                     var box = Clip(o.Box, images[i]);
                     if (box.Width >= 4 && box.Height >= 4)
                     {
                         active[o.Id] = (o, new Mat(images[i], box).Clone(), box, box);
                     }
+                }
+                foreach (int id in carried)
+                {
+                    var (start, _, origin, place) = active[id];
+                    output[i].Add(start.Line(place.X - origin.X, place.Y - origin.Y));
                 }
             }
             var lines = new List<string> { Header(images[0]) };
@@ -270,6 +283,16 @@ namespace FacelogoCppExe
                 }
             }
             return lines;
+        }
+
+        private static double IoU(Rect a, Rect2f b)
+        {
+            float width = Math.Min(a.Right, b.Right) - Math.Max(a.X, b.X), height = Math.Min(a.Bottom, b.Bottom) - Math.Max(a.Y, b.Y);
+            if (width <= 0 || height <= 0)
+            {
+                return 0;
+            }
+            return width * height / (a.Width * a.Height + b.Width * b.Height - width * height);
         }
 
         private static Rect Clip(Rect2f box, Mat image)

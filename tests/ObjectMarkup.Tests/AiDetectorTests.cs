@@ -61,15 +61,33 @@ namespace ObjectMarkup.Tests
             var detector = new ArroundDetector();
             bool done = false;
             detector.onDetectorWorkDoneEvent += () => done = true;
-            detector.Run();
-            WaitFor(() => detector.isReady);
+            void RunAndDetect()
+            {
+                done = false;
+                detector.Run();
+                WaitFor(() => detector.isReady);
+                detector.Detect(frame, "box", new Rectangle(100, 40, 20, 20));
+                WaitFor(() => done);
+                detector.Stop();
+            }
 
-            detector.Detect(frame, "box", new Rectangle(100, 40, 20, 20));
-            WaitFor(() => done);
-            detector.Stop();
-
+            RunAndDetect();
             Assert.Equal(new[] { new Rectangle(80, 60, 20, 20) }, detector.Detects);
             Assert.Equal("box", detector.DetectsLabel);
+
+            // A wider search region set before the next start reaches the helper.
+            Settings.ArroundDetector.pos_loc_finder_search_region_w_coeff = 10;
+            Settings.ArroundDetector.pos_loc_finder_search_region_h_coeff = 8;
+            try
+            {
+                RunAndDetect();
+            }
+            finally
+            {
+                Settings.ArroundDetector.pos_loc_finder_search_region_w_coeff = 3;
+                Settings.ArroundDetector.pos_loc_finder_search_region_h_coeff = 3;
+            }
+            Assert.Equal(new[] { new Rectangle(80, 60, 20, 20), new Rectangle(160, 95, 20, 20) }, detector.Detects.OrderBy(r => r.X));
         }
 
         [Fact]

@@ -130,9 +130,9 @@ namespace ObjectMarkup.Tests
 
             var perFrame = Enumerable.Range(0, 3).Select(i => Array.FindIndex(MainForm.ImagePaths, p => p.EndsWith($"frame_{i}.png")))
                 .Select(f => form.framesMarkedObjects.allFramesObjects[f].Where(o => o.Value is FaceInfo).Select(o => o.Key).ToList()).ToList();
-            Assert.All(perFrame, ids => Assert.NotEmpty(ids));
-            // A face found on the first frame keeps its id on the frames after it.
-            Assert.NotEmpty(perFrame[0].Intersect(perFrame[1]).Intersect(perFrame[2]));
+            // One face shows, so each frame holds one face model, and it keeps its id throughout.
+            Assert.All(perFrame, ids => Assert.Single(ids));
+            Assert.Single(perFrame.SelectMany(ids => ids).Distinct());
         }
 
         [Fact]

@@ -104,19 +104,27 @@ namespace ObjectMarkup.Tests
         {
             var form = Ui.NewForm();
             var (images, markup, scheme) = Dataset(Ui.NewDir());
+            using (var photo = new Bitmap(40, 30, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                photo.Save(Path.Combine(images, "frame_1.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+            File.AppendAllLines(markup, new[] { "Frame_name: frame_1.jpg Frame_number: 1", Car });
             string export = Ui.NewDir();
 
             Ui.Call(form, "exportToMaskRcnnFormat", images, markup, scheme, export);
 
             var json = JArray.Parse(File.ReadAllText(Path.Combine(export, "shots.json")));
-            var objects = json.Single()["objects"].ToList();
-            Assert.Equal(Path.Combine("images", "frame_0.png"), (string)json.Single()["image_path"]);
+            var objects = json.Single(shot => (string)shot["image_path"] == Path.Combine("images", "frame_0.png"))["objects"].ToList();
             Assert.Equal(new[] { "road", "car" }, objects.Select(o => (string)o["class_id"]));
             Assert.Equal(new[] { "road", "car" }, File.ReadAllLines(Path.Combine(export, "labels.txt")));
             string carMask = Path.Combine(export, "shots", "masks", "frame_0___1_car.png");
             Assert.Equal(Color.FromArgb(255, 255, 255), Pixel(carMask, 15, 15));
             Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(carMask, 30, 25));
             Assert.True(File.Exists(Path.Combine(export, "shots", "images", "frame_0.png")));
+            using (var written = new Bitmap(Path.Combine(export, "shots", "images", "frame_1.jpg")))
+            {
+                Assert.Equal(new Size(40, 30), written.Size);
+            }
         }
 
         [Fact]

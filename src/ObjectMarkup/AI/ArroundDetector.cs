@@ -21,9 +21,10 @@ namespace ObjectMarkup.AI
         public static string pyScript = "";
         /// <summary>
         /// Settings are joined with single spaces in this fixed order, using invariant culture so
-        /// decimals always print with a dot whatever the system locale is.
+        /// decimals always print with a dot whatever the system locale is. It is built anew at each
+        /// Run, so the detector starts with the settings of that moment.
         /// </summary>
-        public static string pyArgv = Settings.ArroundDetector.pos_loc_finder_search_region_h_coeff.ToString(CultureInfo.InvariantCulture) + " " +
+        public static string pyArgv => Settings.ArroundDetector.pos_loc_finder_search_region_h_coeff.ToString(CultureInfo.InvariantCulture) + " " +
         Settings.ArroundDetector.pos_loc_finder_search_region_w_coeff.ToString(CultureInfo.InvariantCulture) + " " +
         Settings.ArroundDetector.pos_loc_finder_sw_step_x_fraction.ToString(CultureInfo.InvariantCulture) + " " +
         Settings.ArroundDetector.pos_loc_finder_sw_step_y_fraction.ToString(CultureInfo.InvariantCulture) + " " +

@@ -242,9 +242,9 @@ namespace MarkedMarkup {
 
         if (tempImagePaths.Count() > 0) {
           ImagePaths = tempImagePaths.ToArray();
+          loadImageCollectionParameters();
           PairCollection_isUse = true;
           PairCollection_SettingPanel.Visible = true;
-          loadImageCollectionParameters();
 
           markedObjectsMainControl.readFromMultipleFiles(ImagePaths);
 

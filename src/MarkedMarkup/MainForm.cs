@@ -331,6 +331,7 @@ namespace MarkedMarkup
 
             if (openFileDialog.ShowDialog() == DialogResult.OK) {
                 ImagePaths = openFileDialog.FileNames;
+                ImageHeadfodler = Path.GetDirectoryName(ImagePaths[0]);
 
                 // The frame count and track bar must be set from the new ImagePaths before markup
                 // is read for those paths and before the first frame is shown.
@@ -381,6 +382,7 @@ namespace MarkedMarkup
                 }
                 else {
                     ImagePaths = NoFoundMarkup.ToArray();
+                    ImageHeadfodler = Path.GetDirectoryName(ImagePaths[0]);
                     loadImageCollectionParameters();
                     markedObjectsMainControl.readFromMultipleFiles(ImagePaths);
 
@@ -633,6 +635,8 @@ namespace MarkedMarkup
             // All frame navigation indexes into ImagePaths, so this count has to be refreshed
             // whenever ImagePaths is replaced.
             TotalFrameCount = ImagePaths.Count();
+            // Only the pair loader makes the new collection a pair collection, after this call.
+            PairCollection_isUse = false;
 
             // set up trackBar
             
@@ -697,6 +701,7 @@ namespace MarkedMarkup
                     }
 
                     ImagePaths = ImagePathsList.ToArray();
+                    ImageHeadfodler = Path.GetDirectoryName(ImagePaths[0]);
 
                     loadImageCollectionParameters();
                     markedObjectsMainControl.readFromMultipleFiles(ImagePaths);

@@ -105,6 +105,23 @@ namespace ObjectMarkup.Tests
         }
 
         [Fact]
+        public void SelectedImagesAreLoadedAndTheirMarkupSaved()
+        {
+            var form = Ui.NewForm();
+            string[] images = Ui.MakeImages(Ui.NewDir(), 2);
+            Ui.ChooseFiles(images);
+            Ui.Call(form, "LoadSelectedImagesToolStripMenuItem_Click", null, null);
+            Assert.Equal(images, MainForm.ImagePaths.OrderBy(p => p));
+
+            // Polygon markup (the mode the window opens in) also saves its colour scheme.
+            string saved = Path.Combine(Ui.NewDir(), "saved.txt");
+            Ui.ChooseFilesThen(() => Ui.ChooseFiles(Path.ChangeExtension(saved, ".pcs")), saved);
+            form.SaveInSingleFileToolStripMenuItem_Click(null, null);
+
+            Assert.True(File.Exists(saved));
+        }
+
+        [Fact]
         public void UnmarkedImagesLoadLeavesOutImagesWithMarkup()
         {
             var form = Ui.NewForm();
@@ -154,6 +171,11 @@ namespace ObjectMarkup.Tests
                 Assert.Equal(Color.Gray.ToArgb(), copy.GetPixel(11, 9).ToArgb());
             }
             Directory.Delete(copies, true);
+
+            // A plain collection loaded next is no pair collection.
+            Ui.Call(form, "LoadAllImagesFromFolder", Path.GetDirectoryName(Ui.MakeImages(Ui.NewDir(), 2)[0]));
+            Ui.Call(form, "nextFrameBtn_Click", null, null);
+            Assert.False(form.PairCollection_isUse);
         }
 
         [Fact]

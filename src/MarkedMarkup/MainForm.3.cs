@@ -282,23 +282,23 @@ namespace MarkedMarkup {
     void exportToMaskRcnnFormat(string imageFolderPath, string markupFilePath, string colorSchemeFilePath, string saveFolderPath)
     {
       //1. подготовка  ImagePaths
-      ImagePaths = Directory.GetFiles(imageFolderPath, "*", SearchOption.AllDirectories);
       List<String> newImagePaths = new List<string>();
-      foreach (var v in ImagePaths)
+      foreach (var v in Directory.GetFiles(imageFolderPath, "*", SearchOption.AllDirectories))
         if (Path.GetExtension(v).ToLower() == ".png" ||
             Path.GetExtension(v).ToLower() == ".jpg" ||
             Path.GetExtension(v).ToLower() == ".bmp")
           newImagePaths.Add(v);
-      ImagePaths = newImagePaths.ToArray();
 
-      if (ImagePaths.Length == 0)
+      // Without images the loaded collection stays as it was.
+      if (newImagePaths.Count == 0)
       {
         MessageBox.Show("Images not found.");
         return;
       }
+      ImagePaths = newImagePaths.ToArray();
       // The frame count is set before reading markup, so each image path has a frame slot at the
-      // same index.
-      framesMarkedObjects.setFramesCount(ImagePaths.Length);
+      // same index; the window's collection becomes these images.
+      loadImageCollectionParameters();
 
       //2.чтение разметки
       markedObjectsMainControl.readFromSingleFiles(ImagePaths, markupFilePath, true);
@@ -496,23 +496,23 @@ namespace MarkedMarkup {
     private void GenerateMask(string imageFolder, string markupFile, string colorSchemeFile, string saveFolder)
     {
 
-      ImagePaths = Directory.GetFiles(imageFolder, "*", SearchOption.AllDirectories);
       List<String> newImagePaths = new List<string>();
-      foreach (var v in ImagePaths)
+      foreach (var v in Directory.GetFiles(imageFolder, "*", SearchOption.AllDirectories))
         if (Path.GetExtension(v).ToLower() == ".png" ||
             Path.GetExtension(v).ToLower() == ".jpg" ||
             Path.GetExtension(v).ToLower() == ".bmp")
           newImagePaths.Add(v);
-      ImagePaths = newImagePaths.ToArray();
 
-      if (ImagePaths.Length == 0)
+      // Without images the loaded collection stays as it was.
+      if (newImagePaths.Count == 0)
       {
         MessageBox.Show("Images not found.");
         return;
       }
+      ImagePaths = newImagePaths.ToArray();
 
-
-      framesMarkedObjects.setFramesCount(ImagePaths.Length);
+      // The window's collection becomes these images.
+      loadImageCollectionParameters();
 
       markedObjectsMainControl.readFromSingleFiles(ImagePaths, markupFile, true);
 

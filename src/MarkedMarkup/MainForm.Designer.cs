@@ -15,24 +15,23 @@ namespace MarkedMarkup {
             dialog.Multiselect = false;
             dialog.Title = "Select folder with images";
             if (dialog.ShowDialog() == Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult.Ok) {
-                ImageHeadfodler = dialog.FileName;
-                ImagePaths = Directory.GetFiles(dialog.FileName, "*", SearchOption.AllDirectories);
-
                 // чтобы убрать возможный кэш
                 List<string> tmpImagePathsList = new List<string>();
-                foreach (string item in ImagePaths) {
+                foreach (string item in Directory.GetFiles(dialog.FileName, "*", SearchOption.AllDirectories)) {
                     if (Path.GetExtension(item).ToUpper() == ".PNG" || Path.GetExtension(item).ToUpper() == ".JPG" ||
                         Path.GetExtension(item).ToUpper() == ".BMP") {
                         tmpImagePathsList.Add(item);
                     }
                 }
-                ImagePaths = tmpImagePathsList.ToArray();
-
-                if (ImagePaths.Length == 0) {
+                // Without images the loaded collection stays as it was.
+                if (tmpImagePathsList.Count == 0) {
                     MessageBox.Show("Images not found.");
                     return;
                 }
-                framesMarkedObjects.setFramesCount(ImagePaths.Length);
+                ImageHeadfodler = dialog.FileName;
+                ImagePaths = tmpImagePathsList.ToArray();
+                // The window's collection becomes these images.
+                loadImageCollectionParameters();
             } else {
                 return;
             }

@@ -155,6 +155,25 @@ namespace ObjectMarkup.Tests
             var lines = File.ReadAllLines(rects);
             Assert.Contains("Rect_id: 1 Rect_coordinates: [2; 2; 36; 26] Rect_label: road", lines);
             Assert.Contains("Rect_id: 2 Rect_coordinates: [10; 10; 10; 10] Rect_label: car", lines);
+            // The window steps through the folder's images.
+            Ui.Call(form, "nextFrameBtn_Click", null, null);
+            Assert.Equal("Frame path: " + MainForm.ImagePaths[0], form.FramePathLabel.Text);
+        }
+
+        [Fact]
+        public void UtilsOnALoadedCollectionKeepItWithoutImagesOrMakeTheirImagesTheCollection()
+        {
+            var (form, _) = MarkupFileTests.Collection(3);
+            string[] loaded = MainForm.ImagePaths;
+            Ui.Answer("MessageBoxForm", box => Ui.Click(box, "OK"));
+            Ui.Call(form, "exportToMaskRcnnFormat", Ui.NewDir(), "", "", Ui.NewDir());
+            Assert.Equal(loaded, MainForm.ImagePaths);
+
+            var (images, markup, scheme) = Dataset();
+            Ui.Call(form, "GenerateMask", images, markup, scheme, Ui.NewDir());
+            Ui.Call(form, "nextFrameBtn_Click", null, null);
+
+            Assert.Equal("Frame path: " + Path.Combine(images, "frame_0.png"), form.FramePathLabel.Text);
         }
 
         [Fact]

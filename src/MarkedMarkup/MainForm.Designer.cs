@@ -203,6 +203,8 @@ namespace MarkedMarkup {
             }
             markedObjectsMainControl.goToFrame(frameNumber, ImagePaths[CurrentFrameNumber]);
             Invalidate();
+            // The markup view is repainted too, so the new frame shows at once.
+            markedObjectsMainControl.Invalidate();
 
         }
 

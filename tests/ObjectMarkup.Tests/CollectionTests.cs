@@ -81,9 +81,15 @@ namespace ObjectMarkup.Tests
             // Typed: the caret stands after the text and nothing is selected.
             box.Text = "frame_2";
             box.Select(box.Text.Length, 0);
+            Application.DoEvents();
+            int painted = 0;
+            form.markedObjectsMainControl.Paint += (s, e) => painted++;
             Ui.Call(form, "findImageComboBox_keyDown", box, new KeyEventArgs(Keys.Enter));
+            Application.DoEvents();
 
             Assert.Equal("frame_2.png", Path.GetFileName(form.FramePathLabel.Text));
+            // The found frame is shown at once.
+            Assert.NotEqual(0, painted);
         }
 
         [Fact]

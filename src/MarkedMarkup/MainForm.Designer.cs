@@ -15,6 +15,8 @@ namespace MarkedMarkup {
             dialog.Multiselect = false;
             dialog.Title = "Select folder with images";
             if (dialog.ShowDialog() == Microsoft.WindowsAPICodePack.Dialogs.CommonFileDialogResult.Ok) {
+                ImageHeadfodler = dialog.FileName;
+
                 // чтобы убрать возможный кэш
                 List<string> tmpImagePathsList = new List<string>();
                 foreach (string item in Directory.GetFiles(dialog.FileName, "*", SearchOption.AllDirectories)) {
@@ -28,7 +30,6 @@ namespace MarkedMarkup {
                     MessageBox.Show("Images not found.");
                     return;
                 }
-                ImageHeadfodler = dialog.FileName;
                 ImagePaths = tmpImagePathsList.ToArray();
                 // The window's collection becomes these images.
                 loadImageCollectionParameters();

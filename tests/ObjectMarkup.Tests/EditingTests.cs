@@ -37,6 +37,16 @@ namespace ObjectMarkup.Tests
             }
         }
 
+        /// <summary>Drags a 40x30 box from (x, y) with the rectangle tool and answers its label.</summary>
+        private static void DrawRectangle(MainForm form, float k, int x, int y, string label, bool isNew)
+        {
+            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
+            AnswerLabel(label, isNew);
+            rectangles.MarkedRectanglesArray_MouseDown(null, At(x, y, k));
+            rectangles.MarkedRectanglesArray_MouseMove(null, At(x + 40, y + 30, k));
+            rectangles.MarkedRectanglesArray_MouseUp(null, At(x + 40, y + 30, k));
+        }
+
         [Fact]
         public void RectangleIsMadeMovedCarriedRenamedAndDeleted()
         {
@@ -83,13 +93,6 @@ namespace ObjectMarkup.Tests
         {
             var (form, k) = Window("RectangleToolStripMenuItem_Click");
             var rectangles = form.markedObjectsMainControl.markedRectangleControl;
-            void Draw(int x, int y, string label, bool isNew)
-            {
-                AnswerLabel(label, isNew);
-                rectangles.MarkedRectanglesArray_MouseDown(null, At(x, y, k));
-                rectangles.MarkedRectanglesArray_MouseMove(null, At(x + 40, y + 30, k));
-                rectangles.MarkedRectanglesArray_MouseUp(null, At(x + 40, y + 30, k));
-            }
             string Save()
             {
                 string path = System.IO.Path.Combine(Ui.NewDir(), "saved.txt");
@@ -98,10 +101,10 @@ namespace ObjectMarkup.Tests
                 return path;
             }
 
-            Draw(20, 20, "car", isNew: true);
+            DrawRectangle(form, k, 20, 20, "car", isNew: true);
             int firstId = form.framesMarkedObjects.getRectangles().Keys.Single();
             string first = Save();
-            Draw(120, 20, "car", isNew: false);
+            DrawRectangle(form, k, 120, 20, "car", isNew: false);
             rectangles.MarkedRectanglesArray_MouseMove(null, At(40, 35, k, MouseButtons.None));
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Delete));
             var shown = form.framesMarkedObjects.getRectangles().Single();
@@ -118,14 +121,10 @@ namespace ObjectMarkup.Tests
         public void NextWithTheLabelFilterStopsAtTheNextFrameWithTheLabel()
         {
             var (form, k) = Window("RectangleToolStripMenuItem_Click");
-            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
             foreach (int frame in new[] { 1, 0 })
             {
                 form.goToFrame(frame);
-                AnswerLabel("ball", isNew: frame == 1);
-                rectangles.MarkedRectanglesArray_MouseDown(null, At(20, 20, k));
-                rectangles.MarkedRectanglesArray_MouseMove(null, At(80, 60, k));
-                rectangles.MarkedRectanglesArray_MouseUp(null, At(80, 60, k));
+                DrawRectangle(form, k, 20, 20, "ball", isNew: frame == 1);
             }
             form.panel2_top.Controls.OfType<CheckBox>().Single(c => (string)c.Tag == "ball").Checked = true;
             Ui.Call(form, "ToolStripSkiUnmarkedFrames_click", null, null);

@@ -22,7 +22,7 @@ public static class CVExtension
         ChainApproxMethod method = ChainApproxMethod.ChainApproxTc89Kcos)
     {
         var contours = new VectorOfVectorOfPointF();
-        var hierarchyMat = new Mat();
+        var hierarchyMat = hierarchy ?? new Mat();
         CvInvoke.FindContours(img, contours, hierarchyMat, type, method);
         return contours.ToArrayOfArray();
     }

@@ -15,18 +15,16 @@ public class FileName
         }
 
         int j = 0;
-        // The separator is a doubled forward slash, which Windows path handling accepts as a
-        // directory separator.
-        string name_unique = Path.GetDirectoryName(fileName) + "//" +
+        string name_unique = Path.Combine(Path.GetDirectoryName(fileName),
                              Path.GetFileNameWithoutExtension(fileName) +
-                             "_" + j.ToString() + Path.GetExtension(fileName);
+                             "_" + j.ToString() + Path.GetExtension(fileName));
 
         while (File.Exists(name_unique))
         {
             j = j + 1;
-            name_unique = Path.GetDirectoryName(fileName) + "//" +
+            name_unique = Path.Combine(Path.GetDirectoryName(fileName),
                           Path.GetFileNameWithoutExtension(fileName) +
-                          "_" + j.ToString() + Path.GetExtension(fileName);
+                          "_" + j.ToString() + Path.GetExtension(fileName));
 
         }
         return name_unique;

@@ -70,7 +70,7 @@ public static class GraphicsExtensions
         // An index of -1 or past the end draws no highlight.
         if (selectedIndex != -1 && selectedIndex < polyCoordinates.Count())
         {
-            g.FillCircle(selectPointPen, Point.Ceiling(polyCoordinates[selectedIndex]), circleWidth + 1);
+            g.FillCircle(selectPointPen, polyCoordinates[selectedIndex], circleWidth + 1);
             g.DrawCircle(circleStroke, polyCoordinates[selectedIndex], circleWidth + 1);
         }
     }

@@ -651,7 +651,9 @@ namespace MarkedMarkup
                             // other.
                             var outFileName = FileName.GetUnique(outFolderName + "//" + Path.GetFileNameWithoutExtension(framesFileNames[i]) + ".jpg");
 
-                            System.Drawing.Bitmap image = new System.Drawing.Bitmap(ImageLoader.load(framesFileNames[i]));
+                            Image loadedImage = ImageLoader.load(framesFileNames[i]);
+                            System.Drawing.Bitmap image = new System.Drawing.Bitmap(loadedImage);
+                            loadedImage.Dispose();
 
                             // Clipping to the image bounds keeps Clone inside the bitmap.
                             r.Intersect(new System.Drawing.RectangleF(0, 0, image.Width, image.Height));
@@ -659,6 +661,8 @@ namespace MarkedMarkup
                             Bitmap CroppedImage = image.Clone(r, image.PixelFormat);
 
                             CroppedImage.Save(outFileName);
+                            CroppedImage.Dispose();
+                            image.Dispose();
                         }
                     }
                 }
@@ -680,10 +684,13 @@ namespace MarkedMarkup
                             var curOutFolderName = outFolderName + "//" + item.Value.label;
                             System.IO.Directory.CreateDirectory(curOutFolderName);
 
-                            System.Drawing.Bitmap image = new System.Drawing.Bitmap(ImageLoader.load(framesFileNames[i]));
+                            Image loadedImage = ImageLoader.load(framesFileNames[i]);
+                            System.Drawing.Bitmap image = new System.Drawing.Bitmap(loadedImage);
+                            loadedImage.Dispose();
 
                             var outImageName = FileName.GetUnique(curOutFolderName + "//" + Path.GetFileName(framesFileNames[i]));
                             image.Save(outImageName);
+                            image.Dispose();
                             var outFileName = curOutFolderName + "//" + Path.GetFileNameWithoutExtension(outImageName) + ".txt";
                             using (var sw = new StreamWriter(outFileName))
                             {
@@ -932,7 +939,7 @@ namespace MarkedMarkup
                 }
             }
 
-            for (int i = 0; i < allFramesObjects.Count() - 1; ++i)
+            for (int i = 0; i < allFramesObjects.Count(); ++i)
             {
                 var sortFrame = new SortedDictionary<int, ObjectInfo>(allFramesObjects[i]);
                 allFramesObjects[i] = sortFrame.ToDictionary(z => z.Key, y => y.Value);

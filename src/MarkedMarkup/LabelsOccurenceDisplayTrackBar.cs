@@ -362,7 +362,8 @@ namespace MarkedMarkup
         public void redrawCheckBoxes()
         {
             // Clears and rebuilds every row, so checkbox state comes from currActiveLabels and not
-            // from the old controls.
+            // from the old controls, which are released.
+            foreach (Control oldRow in ParentForm.panel2_top.Controls.Cast<Control>().ToList()) oldRow.Dispose();
             ParentForm.panel2_top.Controls.Clear();
             ParentForm.SuspendLayout();
             ParentForm.panel2_top.SuspendLayout();

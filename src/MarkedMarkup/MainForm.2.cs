@@ -261,9 +261,8 @@ namespace MarkedMarkup
                         sw.WriteLine(framesRectangle);
                     }
                 }
-                // The detector result is not checked. Tracking runs on detect_faces.txt even if
-                // detection failed, and it may then read a file left over from an earlier run.
-                CallExe.run("BrarovelFacelogoCppExe.exe", "-detect_faces_pwn -frame_names \"" + PathTempFilesDirectory + "\\frame_names.txt\"" + " -out_file \"" + PathTempFilesDirectory + "\\detect_faces.txt\"", true, PathTempFilesDirectory + "\\detect_faces.txt");
+                // Tracking runs only on the faces that this detection wrote.
+                if (!CallExe.run("BrarovelFacelogoCppExe.exe", "-detect_faces_pwn -frame_names \"" + PathTempFilesDirectory + "\\frame_names.txt\"" + " -out_file \"" + PathTempFilesDirectory + "\\detect_faces.txt\"", true, PathTempFilesDirectory + "\\detect_faces.txt")) return;
                 // Tracking takes the detector output file directly as its -rects input, so the two
                 // external runs must happen in this order.
                 string args = "-track_objects -rects \"" + PathTempFilesDirectory + "\\detect_faces.txt\" -im_dir \"" + Path.GetDirectoryName(ImagePaths[0]) + "\" -out_file \"" + PathTempFilesDirectory + "\\track_objects.txt\"";
@@ -389,9 +388,12 @@ namespace MarkedMarkup
                 try
                 {
                     // The handlers are attached after Run. A ready event raised before they are
-                    // attached would be missed. Each Run also adds the handlers again, so after a
-                    // restart they fire more than once.
+                    // attached would be missed. Those of an earlier Run are taken off first, so
+                    // after a restart each fires once.
                     ArroundDetector.Run(true);
+                    ArroundDetector.onDetectorReadyEvent -= OnArroundDetecorReady;
+                    ArroundDetector.onDetectorWorkStartEvent -= OnArroundDetectorWorking;
+                    ArroundDetector.onDetectorWorkDoneEvent -= OnArroundDetectorWorkingEnd;
                     ArroundDetector.onDetectorReadyEvent += OnArroundDetecorReady;
                     ArroundDetector.onDetectorWorkStartEvent += OnArroundDetectorWorking;
                     ArroundDetector.onDetectorWorkDoneEvent += OnArroundDetectorWorkingEnd;
@@ -496,6 +498,9 @@ namespace MarkedMarkup
                 try
                 {
                     SegmentationDetector.Run(true);
+                    SegmentationDetector.onDetectorReadyEvent -= OnSegmentationDetectorReady;
+                    SegmentationDetector.onDetectorWorkStartEvent -= OnASegmentationDetectorWorking;
+                    SegmentationDetector.onDetectorWorkDoneEvent -= OnSegmentationDetectorWorkingEnd;
                     SegmentationDetector.onDetectorReadyEvent += OnSegmentationDetectorReady;
                     SegmentationDetector.onDetectorWorkStartEvent += OnASegmentationDetectorWorking;
                     SegmentationDetector.onDetectorWorkDoneEvent += OnSegmentationDetectorWorkingEnd;

@@ -840,7 +840,7 @@ namespace MarkedMarkup {
       }
 
       //Dictionaries weren't sorted correctly, so doing it here
-      for (int i = 0; i < framesMarkedObjects.allFramesObjects.Count() - 1; i++)
+      for (int i = 0; i < framesMarkedObjects.allFramesObjects.Count(); i++)
       {
         SortedDictionary<int, ObjectInfo> sortedDictionary =
           new SortedDictionary<int, ObjectInfo>(framesMarkedObjects.allFramesObjects[i]);
@@ -848,6 +848,8 @@ namespace MarkedMarkup {
         // order as long as no entries are removed afterwards.
         framesMarkedObjects.allFramesObjects[i] = sortedDictionary.ToDictionary(x => x.Key, y => y.Value);
       }
+      // The current frame's objects are the new dictionary from now on.
+      framesMarkedObjects.goToFrame(CurrentFrameNumber);
 
     }
 

@@ -129,6 +129,8 @@ namespace MarkedMarkup
 
                 result.Save(dst);
                 result.Dispose();
+                g.Dispose();
+                image.Dispose();
 
                 i++;
             }
@@ -166,6 +168,7 @@ namespace MarkedMarkup
                     string justFileName = Path.GetFileName(fileName);
                     selectedImageList.Add(justFileName);
                 }
+                reader.Close();
 
                 useSelectedImageList = true;
                 selectedImageList_iter = 0;

@@ -573,6 +573,8 @@ namespace MarkedMarkup {
                         isStartReadData = false;
                     } else {
                         var lineData = line.Split('=');
+                        // A blank line or one without '=' names nothing.
+                        if (lineData.Length < 2) continue;
                         lineData[0] = lineData[0].Trim();
                         lineData[1] = lineData[1].Trim();
                         if (lineData[0] == "Image_Folder") {

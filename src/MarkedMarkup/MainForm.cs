@@ -49,9 +49,9 @@ namespace MarkedMarkup
 
         // Fast name list block
 
-        public List<string> fastNameList = new List<string>(22);
+        public List<string> fastNameList => ObjectMarkup.Settings.FastNames.fastNameList;
         /// <summary>
-        /// Matches the initial capacity of fastNameList, one slot per quick-name label.
+        /// Matches the length of fastNameList, one slot per quick-name label.
         /// </summary>
         const int countFastNameLabels = 22;
 
@@ -562,10 +562,12 @@ namespace MarkedMarkup
                         string markLine = markFile.ReadLine();
 
                         // A file holding only the extra string ends here, before the success
-                        // message; the writer stays open and the empty "_artrainer.txt" output has
-                        // already been created.
+                        // message; the empty "_artrainer.txt" output has already been created.
                         if (markFile.Peek() < 0)
+                        {
+                            saveFile.Close();
                             return;
+                        }
 
                         // current frame name
                         string frameName;

@@ -189,9 +189,8 @@ namespace MarkedMarkup
                 if (undoRectangle.rectId != selectedFaceId)
                 {
                     undoRectangle.rectId = selectedFaceId;
-                    // This assigns the array reference, so the snapshot follows later edits unless
-                    // getFace returns a copy.
-                    undoRectangle.currFrameRectCoords = ParentForm.framesMarkedObjects.getFace(selectedFaceId).faceCoords;
+                    // A copy, so the snapshot keeps the coordinates from before the drag.
+                    undoRectangle.currFrameRectCoords = (PointF[])ParentForm.framesMarkedObjects.getFace(selectedFaceId).faceCoords.Clone();
                 }
 
                 startMovingPoint = new PointF(e.Location.X / resizeCoef, e.Location.Y / resizeCoef);

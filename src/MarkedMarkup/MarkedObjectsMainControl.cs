@@ -249,14 +249,18 @@ namespace MarkedMarkup
         {
             // The image size must be updated before changeMovieAspect and before any save, because
             // the size goes into the file headers.
+            Image lastImage = currImage;
             currImage = ImageLoader.load(frameFileName);
+            lastImage?.Dispose();
             
             currImageSize = new Size(currImage.Width, currImage.Height);
 
             if (parentForm.PairCollection_isUse)
             {
                 // The mask for the frame is looked up by the same frame index in PairCollection.
+                Image lastMaskImage = parentForm.PairCollection_MaskImage;
                 parentForm.PairCollection_MaskImage = ImageLoader.load(parentForm.PairCollection[currFrameNumber].Item1);
+                lastMaskImage?.Dispose();
             }
 
             float imgAspect = (float)currImage.Width / (float)currImage.Height;

@@ -267,7 +267,7 @@ namespace MarkedMarkup
 
         public void clearControlPoint()
         {
-            for (int i = 0; i < controlPoints.Length - 1; i++)
+            for (int i = 0; i < controlPoints.Length; i++)
             {
                 controlPoints[i] = default(RectangleF);
             }
@@ -428,7 +428,7 @@ namespace MarkedMarkup
                     startLabel.isOvalMoving = true;
                     startLabel.currFrameStartMovingOvalCoords = startLabel.currFrameOvalCoords;
                 }
-                else if (IsOvalSelected(e.Location, startLabel.currFrameOvalCoords, 10) && startLabel.isDisplayed)
+                else if (IsOvalSelected(new PointF(e.Location.X / resizeCoef, e.Location.Y / resizeCoef), startLabel.currFrameOvalCoords, 10) && startLabel.isDisplayed)
                 {
                     startLabel.isOvalSelected = true;
                     selectedOval.ovalChord = startLabel.currFrameOvalCoords;
@@ -691,7 +691,7 @@ namespace MarkedMarkup
                     });
                     menu.Show(MarkedObjectsControl, new Point(e.Location.X, e.Location.Y));
                 }
-                else if(startLabel.isDisplayed && IsOvalSelected(e.Location, startLabel.currFrameOvalCoords , 10))
+                else if(startLabel.isDisplayed && IsOvalSelected(new PointF(e.Location.X / resizeCoef, e.Location.Y / resizeCoef), startLabel.currFrameOvalCoords , 10))
                 {
                     ContextMenu menu = new ContextMenu();
                     menu.MenuItems.Add(new MenuItem("Make End Label", onMakeEndLabelItem_Click));
@@ -1056,43 +1056,43 @@ namespace MarkedMarkup
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[11]);
                 }
-                else if (e.KeyValue == 1)
+                else if (e.KeyCode == Keys.D1)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[12]);
                 }
-                else if (e.KeyValue == 2)
+                else if (e.KeyCode == Keys.D2)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[13]);
                 }
-                else if (e.KeyValue == 3)
+                else if (e.KeyCode == Keys.D3)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[14]);
                 }
-                else if (e.KeyValue == 4)
+                else if (e.KeyCode == Keys.D4)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[15]);
                 }
-                else if (e.KeyValue == 5)
+                else if (e.KeyCode == Keys.D5)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[16]);
                 }
-                else if (e.KeyValue == 6)
+                else if (e.KeyCode == Keys.D6)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[17]);
                 }
-                else if (e.KeyValue == 7)
+                else if (e.KeyCode == Keys.D7)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[18]);
                 }
-                else if (e.KeyValue == 8)
+                else if (e.KeyCode == Keys.D8)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[19]);
                 }
-                else if (e.KeyValue == 9)
+                else if (e.KeyCode == Keys.D9)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[20]);
                 }
-                else if (e.KeyValue == 0)
+                else if (e.KeyCode == Keys.D0)
                 {
                     FastRename(SelectedOvalId, ParentForm.fastNameList[21]);
                 }
@@ -1572,7 +1572,7 @@ namespace MarkedMarkup
             }
             else if (ParentForm.showOnlyActiveLabelToolStripMenuItem.Checked)
             {
-                foreach (var oval in ParentForm.framesMarkedObjects.currObjects)
+                foreach (var oval in ParentForm.framesMarkedObjects.getOvals())
                 {
                     OvalInfo ov = (OvalInfo)oval.Value;
                     if (IsOvalSelected(mp, ov.ovalChord, 10) && ParentForm.ActiveLabels.Contains(ov.label))
@@ -1658,7 +1658,7 @@ namespace MarkedMarkup
 
             List<int> idsToDelete = new List<int>();
 
-            foreach (KeyValuePair<int, ObjectInfo> currObj in ParentForm.framesMarkedObjects.currObjects)
+            foreach (KeyValuePair<int, OvalInfo> currObj in ParentForm.framesMarkedObjects.getOvals())
             {                
                 foreach (int id in lastCreateOlavId)
                 {

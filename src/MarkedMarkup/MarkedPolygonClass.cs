@@ -1182,9 +1182,9 @@ namespace MarkedMarkup
 				if (workMode == WorkTypes.PartMode && isPartModeIsReady)
 				{
 					replacePartPolygon(true);
-					if (workPolygon.Count >= 3)
+					if (donorPolygon.Count >= 3)
 					{
-						ParentForm.framesMarkedObjects.getPolygon(selectedPolygonId).Polygon = new List<PointF>(workPolygon);
+						ParentForm.framesMarkedObjects.getPolygon(donorPolygonId).Polygon = new List<PointF>(donorPolygon);
 					}
 					workPolygon.Clear();
 					selectedPointOnWorkPolygon = -1;
@@ -1714,7 +1714,7 @@ namespace MarkedMarkup
 				// Count is the insertion index that FindMinDistandesPointToPolygon reports for the
 				// closing segment, and firstId is where the walk starts. Both are cleared to -1 so
 				// neither can mark a side as hit.
-				if (intersectId == workPolygon.Count || intersectId == firstId)
+				if (intersectId == donorPolygon.Count || intersectId == firstId)
 				{
 					intersectId = -1;
 				}
@@ -1765,7 +1765,7 @@ namespace MarkedMarkup
 			setPolygon(polygon2, secondId, firstId);
 			polygon2.RemoveRange(firstId + 1, secondId - 1);
 
-			return new List<PointF>[] { new List<PointF>(), polygon2 };
+			return new List<PointF>[] { polygon1, polygon2 };
 
 			void setPolygon(List<PointF> polygon, int startId, int endId)
 			{
@@ -1903,9 +1903,8 @@ namespace MarkedMarkup
 		{
 			if (findToInside)//find to workPolygon[selected]
 			{
-				// Returns the hole's index within its own polygon's hole list, for the first
-				// polygon that has a hole containing the point.
-				foreach (var p in ParentForm.framesMarkedObjects.getPolygons())
+				// Returns the index of the selected polygon's hole that holds the point.
+				foreach (var p in ParentForm.framesMarkedObjects.getPolygons().Where(pair => pair.Key == selectedPolygonId))
 				{
 					for (int i = 0; i <= p.Value.InsidePolygons.Count - 1; i++)
 					{

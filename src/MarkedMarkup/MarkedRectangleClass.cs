@@ -253,7 +253,7 @@ namespace MarkedMarkup
             }
             else if (ParentForm.showOnlyActiveLabelToolStripMenuItem.Checked == true)
             {
-                foreach (var objects_pair in ParentForm.framesMarkedObjects.currObjects)
+                foreach (var objects_pair in ParentForm.framesMarkedObjects.getRectangles())
                 {
                     RectangleInfo rect = (RectangleInfo)objects_pair.Value;
                     // In show-only-active mode, boxes with an inactive label can never be picked,
@@ -310,6 +310,9 @@ namespace MarkedMarkup
             SelectRectTool.SelectedRects.Clear();
             SelectRectTool.SelectRect = new RectangleF();
             lastCreateRectId.Clear();
+            // The box hovered on the frame left behind is no longer the one that keys move.
+            selectedRectangleId = -1;
+            selectedRectangle = new RectangleInfo();
         }
 
         public void drawSelectToolRect(Graphics g)
@@ -805,7 +808,7 @@ namespace MarkedMarkup
                 RectangleInfo newRectangle = new RectangleInfo();
                 newRectangle.rectCoords = newRectangleCoords;
                 newRectangle.label = newLabelRectangle.Label;
-                selectedRectangle = newRectangle;
+                selectedRectangle = ParentForm.framesMarkedObjects.getRectangle(selectedRectangleId);
                 rectTransformType = RectTransformType.FULL_MOVING;
                 MarkedObjectsControl.Invalidate();
                 
@@ -1074,6 +1077,7 @@ namespace MarkedMarkup
             if (selectedRectangleId != -1)
             {
                 ParentForm.framesMarkedObjects.deleteObject(selectedRectangleId);
+                lastCreateRectId.Remove(selectedRectangleId);
                 MarkedObjectsControl.Invalidate();
             }
             selectedRectangleId = -1;
@@ -1631,7 +1635,7 @@ namespace MarkedMarkup
             }
             List<int> wrongApplyedLabbels = new List<int>();
 
-            foreach (var rect1 in ParentForm.framesMarkedObjects.currObjects)
+            foreach (var rect1 in ParentForm.framesMarkedObjects.getRectangles())
             {
                 foreach (var rect2id in lastCreateRectId)
                 {

@@ -189,7 +189,7 @@ namespace MarkedMarkup
             // Replaces the trailing comma after the last point with a space. With no points, it
             // overwrites the space after the count instead.
             str[str.Length - 1] = ' ';
-            str.AppendFormat("Poly_label: " + getPreparedLabel + " ");
+            str.Append("Poly_label: " + getPreparedLabel + " ");
             str.Append($"Poly_DrawIndex: {DrawIndex}");
 
             if (InsidePolygons == null)

@@ -437,12 +437,12 @@ namespace MarkedMarkup
             if (substrings[0] != "Oval_Id") return false;
             float x1 = 0, y1 = 0, x2 = 0, y2 = 0, width = 0;
             bool parseSuccess;
-            // These parses use the current culture, while ToString writes invariant numbers.
-            parseSuccess = Single.TryParse(substrings[6], out x1);
-            parseSuccess = parseSuccess && Single.TryParse(substrings[7], out y1);
-            parseSuccess = parseSuccess && Single.TryParse(substrings[8], out x2);
-            parseSuccess = parseSuccess && Single.TryParse(substrings[9], out y2);
-            parseSuccess = parseSuccess && Single.TryParse(substrings[10], out width);
+            // Read in the invariant culture that ToString writes.
+            parseSuccess = Single.TryParse(substrings[6], NumberStyles.Float, CultureInfo.InvariantCulture, out x1);
+            parseSuccess = parseSuccess && Single.TryParse(substrings[7], NumberStyles.Float, CultureInfo.InvariantCulture, out y1);
+            parseSuccess = parseSuccess && Single.TryParse(substrings[8], NumberStyles.Float, CultureInfo.InvariantCulture, out x2);
+            parseSuccess = parseSuccess && Single.TryParse(substrings[9], NumberStyles.Float, CultureInfo.InvariantCulture, out y2);
+            parseSuccess = parseSuccess && Single.TryParse(substrings[10], NumberStyles.Float, CultureInfo.InvariantCulture, out width);
             label = substrings[14];
             if (!parseSuccess) return false;
             ovalChord.First = new PointF(x1, y1);

@@ -29,12 +29,18 @@ namespace ObjectMarkup
             {
                 MessageBox.Show("Fatal Error, Please Save markup", "Fatal Error");
                 // A relative path, so the log goes to the current working directory and replaces
-                // any earlier one.
-                StreamWriter last_error = new StreamWriter("Last_error.txt");
-                last_error.WriteLine(er.Message);
-                last_error.WriteLine(er.StackTrace);
-                last_error.Close();
-                f.FatalSaveInSingleFile();
+                // any earlier one. The backup is saved even when the log can't be written.
+                try
+                {
+                    StreamWriter last_error = new StreamWriter("Last_error.txt");
+                    last_error.WriteLine(er.Message);
+                    last_error.WriteLine(er.StackTrace);
+                    last_error.Close();
+                }
+                finally
+                {
+                    f.FatalSaveInSingleFile();
+                }
             }
 
         }

@@ -67,11 +67,12 @@ namespace ObjectMarkup
                     }
                     
                     string[] split_line = line.Split(':');
-                    // Only more than three fields is rejected. The return leaves the stream open
-                    // and the dictionaries half filled with the lines read so far.
+                    // Only more than three fields is rejected. The return leaves the dictionaries
+                    // half filled with the lines read so far.
                     if (split_line.Count()-1 > 2)
                     {
                         MessageBox.Show("Error Loading While Loading Color Scheme.","Load Color Scheme");
+                        stream.Close();
                         return;
                     }
                     string class_name = split_line[0];
@@ -188,10 +189,10 @@ namespace ObjectMarkup
             {
                 try
                 {
-                    // IgnoreClass is added only for the export and removed straight after. If the
-                    // scheme already holds that key, Add throws, the catch only writes to the
-                    // console, and nothing is saved.
-                    ColorScheme.Add("IgnoreClass", Color.Black);
+                    // IgnoreClass is added only for the export and removed straight after; a
+                    // scheme that already holds it keeps its own.
+                    bool isIgnoreClassAdded = !ColorScheme.ContainsKey("IgnoreClass");
+                    if (isIgnoreClassAdded) ColorScheme.Add("IgnoreClass", Color.Black);
                     JObject rss = new JObject(
                         new JProperty("ColorScheme",
                             new JArray(
@@ -203,7 +204,7 @@ namespace ObjectMarkup
                                                 item.Value.B)))))
                         )
                     );
-                    ColorScheme.Remove("IgnoreClass");
+                    if (isIgnoreClassAdded) ColorScheme.Remove("IgnoreClass");
                     using (StreamWriter file = new StreamWriter(savePath))
                     {
                         file.Write(rss.ToString());
@@ -212,7 +213,7 @@ namespace ObjectMarkup
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("SaveJsonColorScheme Error!\n {0}", e.Message);
+                    MessageBox.Show("SaveJsonColorScheme Error!\n " + e.Message, "Save Color Scheme");
                 }
             }
         }

@@ -119,6 +119,41 @@ namespace ObjectMarkup.Tests
             Assert.False(started);
         }
     
+        [Fact]
+        public void AroundDetectorGoesOnAfterAWarningAndRepliesItCannotRead()
+        {
+            // A helper that warns on stderr before its first reply, then answers null and nonsense.
+            string helper = Path.Combine(Ui.NewDir(), "helper.py");
+            File.WriteAllText(helper, "import sys, time\nprint('Start Successful', flush=True)\nsys.stdin.readline()\n" +
+                "print('warning', file=sys.stderr, flush=True)\ntime.sleep(0.5)\nprint('{\"Detect\":[[1,2,3,4]]}', flush=True)\n" +
+                "sys.stdin.readline()\nprint('null', flush=True)\nsys.stdin.readline()\nprint('nonsense', flush=True)\nsys.stdin.readline()\n");
+            string exe = ArroundDetector.pyExe;
+            ArroundDetector.pyExe = "python";
+            ArroundDetector.pyScript = helper;
+            var detector = new ArroundDetector();
+            bool done = false;
+            detector.onDetectorWorkDoneEvent += () => done = true;
+            try
+            {
+                detector.Run();
+                WaitFor(() => detector.isReady);
+                foreach (var expected in new[] { new[] { new Rectangle(1, 2, 3, 4) }, new Rectangle[0], new Rectangle[0] })
+                {
+                    done = false;
+                    detector.Detect("frame.png", "box", new Rectangle(0, 0, 5, 5));
+                    WaitFor(() => done, 10);
+                    Assert.Equal(expected, detector.Detects);
+                    Assert.True(detector.isReady);
+                }
+                detector.Stop();
+            }
+            finally
+            {
+                ArroundDetector.pyExe = exe;
+                ArroundDetector.pyScript = "";
+            }
+        }
+
         /// <summary>A 120x90 PNG frame: a dark left part and a bright right part.</summary>
         private static string TwoRegionFrame()
         {
@@ -187,6 +222,8 @@ namespace ObjectMarkup.Tests
                 g.Clear(Color.Black);
                 g.FillRectangle(Brushes.Red, 10, 10, 30, 40);
                 g.FillRectangle(Brushes.Lime, 60, 20, 30, 30);
+                // A speck of the car's colour is noise that the cleanup removes.
+                g.FillRectangle(Brushes.Red, 70, 5, 1, 1);
                 var outlines = new SegmentationDetector().postDetectorData(mask,
                     new System.Collections.Generic.Dictionary<string, Color> { { "car", Color.Red }, { "road", Color.Lime } });
 

@@ -177,6 +177,10 @@ namespace ObjectMarkup.Tests
                 Assert.Equal(Color.Gray.ToArgb(), copy.GetPixel(11, 9).ToArgb());
             }
             Directory.Delete(copies, true);
+            // Going to a frame releases the mask shown before.
+            var mask = form.PairCollection_MaskImage;
+            form.goToFrame(0);
+            Assert.Throws<System.ArgumentException>(() => mask.Width);
 
             // A plain collection loaded next is no pair collection.
             Ui.Call(form, "LoadAllImagesFromFolder", Path.GetDirectoryName(Ui.MakeImages(Ui.NewDir(), 2)[0]));
@@ -192,9 +196,12 @@ namespace ObjectMarkup.Tests
             Ui.MakeImages(dir, 30);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             int Current() => (int)typeof(MainForm).GetField("CurrentFrameNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            var firstImage = form.markedObjectsMainControl.currImage;
 
             Ui.Call(form, "nextFrameBtn_Click", null, null);
             Assert.Equal(1, Current());
+            // The frame left behind is released.
+            Assert.Throws<System.ArgumentException>(() => firstImage.Width);
             Ui.Call(form, "next5FrameBtn_Click", null, null);
             Assert.Equal(6, Current());
             Ui.Call(form, "next20FrameBtn_Click", null, null);

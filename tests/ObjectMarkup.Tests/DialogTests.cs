@@ -105,7 +105,7 @@ namespace ObjectMarkup.Tests
         {
             var form = Ui.NewForm();
             string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 1);
+            Ui.MakeImages(dir, 2);
             Ui.Call(form, "LoadAllImagesFromFolder", dir);
             Settings.PolygonColorScheme.ColorScheme["road"] = Color.Gray;
             Settings.PolygonColorScheme.ColorScheme["car"] = Color.Red;
@@ -128,6 +128,9 @@ namespace ObjectMarkup.Tests
             var frame = form.framesMarkedObjects.allFramesObjects[0];
             Assert.Equal(new[] { "car", "road" }, frame.Values.Select(o => o.label));
             Assert.Equal(new[] { firstId, secondId }, frame.Keys);
+            // What is drawn next on the frame is in its markup.
+            int thirdId = form.framesMarkedObjects.addObject(new PolygonInfo(square, "car", 2));
+            Assert.True(form.framesMarkedObjects.allFramesObjects[0].ContainsKey(thirdId));
         }
     }
 }

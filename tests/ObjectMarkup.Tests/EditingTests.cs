@@ -79,13 +79,61 @@ namespace ObjectMarkup.Tests
             // Renaming and deleting on frame 2 take the whole appearance.
             rectangles.MarkedRectanglesArray_MouseMove(null, At(60, 50, k, MouseButtons.None));
             AnswerLabel("truck", isNew: true);
+            var row = form.panel2_top.Controls.OfType<CheckBox>().Single();
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.R));
             Assert.Equal("truck", form.framesMarkedObjects.getRectangle(made.Key).label);
             Assert.Equal(new[] { "truck" }, form.AllLabels);
+            // The label bar's old rows are released when it is drawn again.
+            Assert.True(row.IsDisposed);
 
             rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Delete));
             Assert.Empty(form.framesMarkedObjects.getRectangles());
             Assert.Empty(form.AllLabels);
+        }
+
+        [Fact]
+        public void RectangleModesAndKeysTakeTheShownBoxesBesideAPolygon()
+        {
+            var (form, k) = Window("RectangleToolStripMenuItem_Click");
+            var rectangles = form.markedObjectsMainControl.markedRectangleControl;
+            form.framesMarkedObjects.addObject(new PolygonInfo(new System.Collections.Generic.List<PointF> { new PointF(150, 100), new PointF(190, 100), new PointF(170, 140) }, "roof", 0));
+            void Hover(int x, int y) => rectangles.MarkedRectanglesArray_MouseMove(null, At(x, y, k, MouseButtons.None));
+
+            // Boxes made in freeze mode; one deleted from its menu is no longer hovered, and
+            // leaving the mode reviews the boxes alone.
+            Ui.Call(form, "HideMarkupToolStripMenuItem_Click", null, null);
+            DrawRectangle(form, k, 20, 20, "car", isNew: true);
+            DrawRectangle(form, k, 100, 20, "car", isNew: false);
+            Hover(40, 35);
+            Ui.Call(rectangles, "onDeleteMenuItem_Click", null, null);
+            Hover(120, 35);
+            Ui.Call(form, "HideMarkupToolStripMenuItem_Click", null, null);
+            var kept = form.framesMarkedObjects.getRectangles().Single();
+            form.showOnlyActiveLabelToolStripMenuItem.Checked = true;
+            Hover(121, 36);
+            form.showOnlyActiveLabelToolStripMenuItem.Checked = false;
+
+            // A box hovered on frame 0 is not moved by a key pressed on frame 1.
+            Hover(120, 35);
+            Ui.Call(rectangles, "onMakeStartLabelItem_Click", null, null);
+            form.goToFrame(1);
+            Ui.Call(rectangles, "onMakeEndLabelItem_Click", null, null);
+            form.goToFrame(0);
+            Hover(10, 140);
+            Hover(120, 35);
+            var onFirst = form.framesMarkedObjects.getRectangle(kept.Key).rectCoords;
+            form.goToFrame(1);
+            rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.D));
+            Assert.Equal(onFirst, ((RectangleInfo)form.framesMarkedObjects.allFramesObjects[0][kept.Key]).rectCoords);
+
+            // A pasted box is the one that the keys move.
+            Hover(120, 35);
+            rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.C));
+            rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.V));
+            var pasted = form.framesMarkedObjects.getRectangles().Single(r => r.Key != kept.Key);
+            var before = pasted.Value.rectCoords;
+            rectangles.MarkedRectanglesArray_KeyDown(null, new KeyEventArgs(Keys.D));
+            Assert.Equal(before.X + 10 / k, form.framesMarkedObjects.getRectangle(pasted.Key).rectCoords.X, 3);
         }
 
         [Fact]
@@ -181,6 +229,33 @@ namespace ObjectMarkup.Tests
             ovals.MarkedOval_KeyDown(null, new KeyEventArgs(Keys.Delete));
             Assert.Empty(form.framesMarkedObjects.getOvals());
             Assert.Empty(form.AllLabels);
+        }
+
+        [Fact]
+        public void OvalFastNamesRenameTheHoveredOvalBesideAPolygon()
+        {
+            var (form, k) = Window("OvalToolStripMenuItem_Click");
+            var ovals = form.markedObjectsMainControl.markedOvalControl;
+            ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
+            AnswerLabel("eye", isNew: true);
+            ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
+            int id = form.framesMarkedObjects.getOvals().Single().Key;
+            form.framesMarkedObjects.addObject(new PolygonInfo(new System.Collections.Generic.List<PointF> { new PointF(150, 100), new PointF(190, 100), new PointF(170, 140) }, "roof", 0));
+            form.showOnlyActiveLabelToolStripMenuItem.Checked = true;
+            ovals.MarkedOvalClass_MouseMove(null, At(81, 61, k, MouseButtons.None));
+            form.showOnlyActiveLabelToolStripMenuItem.Checked = false;
+
+            var names = Settings.FastNames.fastNameList;
+            foreach (var (key, name) in new[] { (Keys.F2, names[1]), (Keys.D1, names[12]), (Keys.D0, names[21]) })
+            {
+                ovals.MarkedOvalClass_MouseMove(null, At(80, 60, k, MouseButtons.None));
+                Ui.Answer("MessageBoxForm", box => Ui.Click(box, "Yes"));
+                ovals.MarkedOval_KeyDown(null, new KeyEventArgs(key));
+                Assert.Equal(name, form.framesMarkedObjects.getOvals(id).label);
+            }
         }
 
         [Fact]

@@ -22,7 +22,8 @@ namespace ObjectMarkup.Tests
             int rectId = frames.addObject(new RectangleInfo { rectCoords = new RectangleF(5, 6, 20, 10), label = "car" });
             frames.goToFrame(1);
             var outline = new List<PointF> { new PointF(1, 2), new PointF(30, 2), new PointF(30, 40) };
-            int polyId = frames.addObject(new PolygonInfo(outline, "road", 0));
+            // A brace in a label is kept as it is.
+            int polyId = frames.addObject(new PolygonInfo(outline, "road{1}", 0));
 
             var control = form.markedObjectsMainControl;
             string rectFile = Path.Combine(dir, "rects.txt"), polyFile = Path.Combine(dir, "polys.txt");
@@ -40,7 +41,7 @@ namespace ObjectMarkup.Tests
             control.readFromSingleFiles(paths, polyFile);
             var polygon = (PolygonInfo)frames.allFramesObjects[1][polyId];
             Assert.Equal(outline, polygon.Polygon);
-            Assert.Equal("road", polygon.label);
+            Assert.Equal("road{1}", polygon.label);
             Assert.Empty(frames.allFramesObjects[0]);
         }
     
@@ -168,13 +169,23 @@ namespace ObjectMarkup.Tests
         public void LoadedMarkupSwitchesToTheTypeOfItsFirstObject()
         {
             var (form, dir) = Collection(2);
-            var oval = new OvalInfo { label = "eye", ovalChord = new Oval { First = new PointF(1, 2), Second = new PointF(30, 2), Width = 10 } };
+            var oval = new OvalInfo { label = "eye", ovalChord = new Oval { First = new PointF(1.5f, 2), Second = new PointF(30, 2), Width = 10 } };
             string first = "Frame_name: " + Path.GetFileName(MainForm.ImagePaths[0]) + " Frame_number: 0";
             string ovals = MarkupFile(Info, first, oval.ToString(3));
-            Ui.Call(form, "loadMarkupFile", ovals, true);
+            // A comma-decimal culture reads the file's invariant numbers too.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Ui.Call(form, "loadMarkupFile", ovals, true);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.Equal(MarkedObjectsMainControl.MarkupType.Oval, form.markedObjectsMainControl.GetMarkupType());
             var loaded = (OvalInfo)form.framesMarkedObjects.allFramesObjects[0][3];
-            Assert.Equal(("eye", new PointF(1, 2), new PointF(30, 2), 10f), (loaded.label, loaded.ovalChord.First, loaded.ovalChord.Second, loaded.ovalChord.Width));
+            Assert.Equal(("eye", new PointF(1.5f, 2), new PointF(30, 2), 10f), (loaded.label, loaded.ovalChord.First, loaded.ovalChord.Second, loaded.ovalChord.Width));
 
             string scheme = Path.Combine(Ui.NewDir(), "scheme.pcs");
             File.WriteAllText(scheme, "road:(10,20,30):0\n");

@@ -68,6 +68,8 @@ namespace ObjectMarkup.Tests
             var form = Ui.NewForm();
             var (images, markup, scheme) = Dataset();
             File.AppendAllText(markup, Hole);
+            // A scheme of its own IgnoreClass keeps it in the exported JSON scheme.
+            File.AppendAllText(scheme, "IgnoreClass:(9,9,9):2\n");
             string masks = Ui.NewDir();
             Ui.Call(form, "saveBMPToolStripMenuItem_Click", null, null);
             Ui.Call(form, "useIgnoreLabelToolStripMenuItem_Click", null, null);
@@ -82,6 +84,8 @@ namespace ObjectMarkup.Tests
             Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 22));
             // Without InsidePolygon the hole is painted as road.
             Assert.Equal(Color.FromArgb(100, 100, 100), Pixel(mask, 30, 10));
+            var json = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(scheme), "ColorScheme.json")));
+            Assert.Equal("#090909", (string)json["ColorScheme"].Single(c => (string)c["Name"] == "IgnoreClass")["Color"]);
         }
 
         [Fact]
@@ -91,7 +95,8 @@ namespace ObjectMarkup.Tests
             var (images, markup, scheme) = Dataset();
             string masks = Ui.NewDir();
             string queue = Path.Combine(Ui.NewDir(), "queue.txt");
-            File.WriteAllLines(queue, new[] { "{", "Image_Folder = " + images, "Markup = " + markup, "Color = " + scheme, "Save_Folder = " + masks, "}" });
+            // A blank line and a line without '=' inside the block name nothing.
+            File.WriteAllLines(queue, new[] { "{", "Image_Folder = " + images, "", "masks of the road", "Markup = " + markup, "Color = " + scheme, "Save_Folder = " + masks, "}" });
             Ui.ChooseFiles(queue);
 
             Ui.Call(form, "GenetateAutoToolStripMenuItem_Click", null, null);

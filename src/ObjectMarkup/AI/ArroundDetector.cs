@@ -30,7 +30,7 @@ namespace ObjectMarkup.AI
         Settings.ArroundDetector.pos_loc_finder_sw_step_y_fraction.ToString(CultureInfo.InvariantCulture) + " " +
         Settings.ArroundDetector.pos_loc_finder_iou_thresh.ToString(CultureInfo.InvariantCulture) + " " +
         Settings.ArroundDetector.det_similarity_thresh.ToString(CultureInfo.InvariantCulture) + " " +
-        Settings.ArroundDetector.net_path + " ";
+        "\"" + Settings.ArroundDetector.net_path + "\" ";
         public string DetectsLabel;
         private bool isLoggerOn = false;
         public bool isReady = false;
@@ -64,9 +64,10 @@ namespace ObjectMarkup.AI
 
                     if (respons == null)
                     {
-                        // A null parse returns without setting isReady or raising the done event,
-                        // so Detect calls are ignored from then on; the same holds when parsing
-                        // throws.
+                        // A null reply, like one that fails to parse, ends the request with no
+                        // detections, and the detector takes the next one.
+                        isReady = true;
+                        onDetectorWorkDoneEvent?.Invoke();
                         return;
                     }
 
@@ -85,6 +86,9 @@ namespace ObjectMarkup.AI
                     {
                         Console.WriteLine($"Arround Detector Exceprion:" + ex.Message);
                     }
+                    Detects.Clear();
+                    isReady = true;
+                    onDetectorWorkDoneEvent?.Invoke();
                 }
             }
         }

@@ -124,6 +124,8 @@ namespace ObjectMarkup.AI
             {
                 string str = ex.Message;
                 MessageBox.Show(ex.Message, "Python Bridge Exception");
+                // The command never reached the child, so the request ends as failed.
+                OnResultReadyEvent?.Invoke(false);
             }
         }
 
@@ -159,9 +161,12 @@ namespace ObjectMarkup.AI
 
             if (e.Data != null)
             {
-                // Each stderr line is appended and raises its own failure event, so a multi-line
-                // error fires the event once per line.
+                // A stderr line, such as a warning, is kept; the reply still comes on stdout.
                 this.lastError += e.Data + "\n";
+            }
+            else if (isProcessReady)
+            {
+                // stderr ends when the child does, so the request in flight has failed.
                 isResultReady = true;
                 OnResultReadyEvent?.Invoke(false);
             }

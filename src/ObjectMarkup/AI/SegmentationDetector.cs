@@ -130,6 +130,7 @@ namespace ObjectMarkup.AI
                     // reply.
                     var segmentationMask = new Bitmap(maskPath);
                     Detects = postDetectorData(segmentationMask, colorPallete);
+                    segmentationMask.Dispose();
                 }
                 else
                 {
@@ -252,11 +253,11 @@ namespace ObjectMarkup.AI
 
                 Mat element = CvInvoke.GetStructuringElement(ElementShape.Rectangle, new System.Drawing.Size(3, 3), new System.Drawing.Point(1, 1));
 
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
                 element = CvInvoke.GetStructuringElement(Emgu.CV.CvEnum.ElementShape.Rectangle, new System.Drawing.Size(15, 15), new System.Drawing.Point(1, 1));
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Close, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Close, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
                 element = CvInvoke.GetStructuringElement(Emgu.CV.CvEnum.ElementShape.Rectangle, new System.Drawing.Size(5, 5), new System.Drawing.Point(1, 1));
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
 
                 Mat m = new Mat();
                 mask.Mat.ConvertTo(m, Emgu.CV.CvEnum.DepthType.Cv8U, 1, 0);
@@ -309,11 +310,11 @@ namespace ObjectMarkup.AI
                 // First a 3x3 open removes isolated specks. Then a 15x15 close fills gaps and
                 // holes in a region. A final 5x5 open trims thin spurs left by the close. Changing
                 // this order changes which small regions survive.
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
                 element = CvInvoke.GetStructuringElement(Emgu.CV.CvEnum.ElementShape.Rectangle, new System.Drawing.Size(15, 15), new System.Drawing.Point(1, 1));
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Close, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Close, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
                 element = CvInvoke.GetStructuringElement(Emgu.CV.CvEnum.ElementShape.Rectangle, new System.Drawing.Size(5, 5), new System.Drawing.Point(1, 1));
-                mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
+                mask = mask.MorphologyEx(Emgu.CV.CvEnum.MorphOp.Open, element, new System.Drawing.Point(-1, -1), 1, BorderType.Reflect101, new MCvScalar(0));
 
                 Mat m = new Mat();
                 mask.Mat.ConvertTo(m, Emgu.CV.CvEnum.DepthType.Cv8U, 1, 0);

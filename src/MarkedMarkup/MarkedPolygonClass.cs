@@ -1207,9 +1207,9 @@ namespace MarkedMarkup
 				//save mode
 				if (workMode == WorkTypes.PartMode)
 				{
-					// Splitting needs the polygon being edited.
+					// Splitting needs the polygon being edited, with the part's ends among its points.
 					if (selectedPolygonId == -1) return;
-					if (partPointsForPartCopyPolygon.Count > 0 && isPartModeIsReady)
+					if (partPointsForPartCopyPolygon.Count > 0 && isPartModeIsReady && workPolygon.Contains(partPointsForPartCopyPolygon.First()) && workPolygon.Contains(partPointsForPartCopyPolygon.Last()))
 					{
 						List<PointF>[] polygons = SplitPolygon();
 						PolygonInfo polygon = ParentForm.framesMarkedObjects.getPolygon(selectedPolygonId);
@@ -1765,7 +1765,7 @@ namespace MarkedMarkup
 			setPolygon(polygon2, secondId, firstId);
 			polygon2.RemoveRange(firstId + 1, secondId - 1);
 
-			return new List<PointF>[] { polygon1, polygon2 };
+			return new List<PointF>[] { new List<PointF>(), polygon2 };
 
 			void setPolygon(List<PointF> polygon, int startId, int endId)
 			{

@@ -304,7 +304,61 @@ namespace ObjectMarkup.Tests
             Assert.Equal(new[] { "roof" }, form.AllLabels);
         }
 
-[Fact]
+        [Fact]
+        public void PolygonPartPickedInPartModeIsDeletedFromThePolygon()
+        {
+            var (form, k) = Window("PolyginToolStripMenuItem_Click");
+            var polygons = form.markedObjectsMainControl.markedPolygonControl;
+            var points = new[] { (40, 40), (90, 30), (140, 40), (140, 120), (40, 120) };
+            int id = form.framesMarkedObjects.addObject(new PolygonInfo(points.Select(p => new PointF(p.Item1, p.Item2)).ToList(), "roof", 0));
+            void Press(int x, int y)
+            {
+                polygons.MarkedPolygon_MouseDown(null, At(x, y, k));
+                polygons.MarkedPolygon_MouseUp(null, At(x, y, k));
+            }
+
+            // X in edit mode picks a part: its two end points, then the side the mouse is on.
+            polygons.MarkedPolygon_MouseClick(null, At(90, 80, k));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.X));
+            polygons.MarkedPolygon_MouseMove(null, At(90, 80, k, MouseButtons.None));
+            Press(40, 40);
+            Press(140, 40);
+            polygons.MarkedPolygon_MouseMove(null, At(65, 36, k, MouseButtons.None));
+            Press(65, 36);
+            // S splits only a polygon whose points hold the part's ends; here it leaves it alone.
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.S));
+            Assert.Equal(5, form.framesMarkedObjects.getPolygon(id).Polygon.Count);
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Delete));
+
+            Assert.Equal(new[] { new PointF(40, 40), new PointF(140, 40), new PointF(140, 120), new PointF(40, 120) }, form.framesMarkedObjects.getPolygon(id).Polygon);
+        }
+
+        [Fact]
+        public void HoleClickedInHoleModeIsTheSelectedPolygonsHole()
+        {
+            var (form, k) = Window("PolyginToolStripMenuItem_Click");
+            var polygons = form.markedObjectsMainControl.markedPolygonControl;
+            System.Collections.Generic.List<PointF> Square(int x, int y, int size) =>
+                new System.Collections.Generic.List<PointF> { new PointF(x, y), new PointF(x + size, y), new PointF(x + size, y + size), new PointF(x, y + size) };
+            // A car with a window lies on a road with two holes, the second under the window.
+            Settings.PolygonColorScheme.Priority["road"] = 0;
+            Settings.PolygonColorScheme.Priority["car"] = 1;
+            var road = new PolygonInfo(Square(10, 10, 130), "road", 0);
+            road.InsidePolygons.Add(Square(20, 20, 20));
+            road.InsidePolygons.Add(Square(100, 60, 20));
+            form.framesMarkedObjects.addObject(road);
+            var car = new PolygonInfo(Square(90, 50, 45), "car", 1);
+            car.InsidePolygons.Add(Square(100, 60, 20));
+            form.framesMarkedObjects.addObject(car);
+
+            polygons.MarkedPolygon_MouseClick(null, At(130, 90, k));
+            polygons.MarkedPolygon_KeyDown(null, new KeyEventArgs(Keys.Control | Keys.W));
+            polygons.MarkedPolygon_MouseClick(null, At(110, 70, k));
+
+            Assert.Same(car.InsidePolygons[0], polygons.workPolygon);
+        }
+
+        [Fact]
         public void FaceIsCarriedAcrossFramesMovedRenamedAndDeleted()
         {
             var (form, k) = Window("FaceToolStripMenuItem_Click");

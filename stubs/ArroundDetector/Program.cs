@@ -1,9 +1,10 @@
 // Stand-in for the neural around detector (AI/ArroundDetector/ArroundDetector.exe) whose weights
 // can't be had. It speaks the PythonBridge line protocol: prints "Start Successful" when ready,
 // then for each JSON line {"framePath": ..., "rect": ...} answers one line
-// {"Detect":[[x,y,w,h],...]} (an empty list, the error on stderr, when it can't serve one). Arguments, in the order ArroundDetector.pyArgv builds them: search
-// region height and width coefficients, step x and y fractions, IoU threshold, similarity
-// threshold, network path (not read). The rect's patch is compared (normalised correlation)
+// {"Detect":[[x,y,w,h],...]} (an empty list, the error on stderr, when it can't serve one).
+// Arguments, in the order ArroundDetector.pyArgv builds them: search region height and width
+// coefficients, step x and y fractions, IoU threshold, similarity threshold, network path (not
+// read). The rect's patch is compared (normalised correlation)
 // with same-size windows in the search region, the rect scaled by the coefficients about its
 // centre, stepped by the step fractions of its size; a window is kept when it reaches the
 // similarity threshold and its IoU with the query and with every window kept before stays under

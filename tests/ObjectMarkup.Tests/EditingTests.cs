@@ -47,6 +47,21 @@ namespace ObjectMarkup.Tests
             rectangles.MarkedRectanglesArray_MouseUp(null, At(x + 40, y + 30, k));
         }
 
+        /// <summary>
+        /// A chord dragged from (40, 60) to (120, 60), then a move that sets the width to 20, then a
+        /// click that asks for the label.
+        /// </summary>
+        private static void DrawOval(MainForm form, float k, string label)
+        {
+            var ovals = form.markedObjectsMainControl.markedOvalControl;
+            ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
+            ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
+            AnswerLabel(label, isNew: true);
+            ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
+        }
+
         [Fact]
         public void RectangleIsMadeMovedCarriedRenamedAndDeleted()
         {
@@ -188,13 +203,7 @@ namespace ObjectMarkup.Tests
             var (form, k) = Window("OvalToolStripMenuItem_Click");
             var ovals = form.markedObjectsMainControl.markedOvalControl;
 
-            // A dragged chord, then a move that sets the width, then a click that asks for the label.
-            ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
-            ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
-            ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
-            ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
-            AnswerLabel("eye", isNew: true);
-            ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
+            DrawOval(form, k, "eye");
             var made = form.framesMarkedObjects.getOvals().Single();
             Assert.Equal(new[] { "eye" }, form.AllLabels);
             // The width is the mouse's distance from the chord in image pixels, at this zoom too.
@@ -236,12 +245,7 @@ namespace ObjectMarkup.Tests
         {
             var (form, k) = Window("OvalToolStripMenuItem_Click");
             var ovals = form.markedObjectsMainControl.markedOvalControl;
-            ovals.MarkedOvalClass_MouseDown(null, At(40, 60, k));
-            ovals.MarkedOvalClass_MouseMove(null, At(120, 60, k));
-            ovals.MarkedOvalClass_MouseUp(null, At(120, 60, k));
-            ovals.MarkedOvalClass_MouseMove(null, At(80, 80, k, MouseButtons.None));
-            AnswerLabel("eye", isNew: true);
-            ovals.MarkedOvalClass_MouseClick(null, At(80, 80, k));
+            DrawOval(form, k, "eye");
             int id = form.framesMarkedObjects.getOvals().Single().Key;
             form.framesMarkedObjects.addObject(new PolygonInfo(new System.Collections.Generic.List<PointF> { new PointF(150, 100), new PointF(190, 100), new PointF(170, 140) }, "roof", 0));
             form.showOnlyActiveLabelToolStripMenuItem.Checked = true;

@@ -64,10 +64,6 @@ namespace ObjectMarkup.AI
 
                     if (respons == null)
                     {
-                        // A null reply, like one that fails to parse, ends the request with no
-                        // detections, and the detector takes the next one.
-                        isReady = true;
-                        onDetectorWorkDoneEvent?.Invoke();
                         return;
                     }
 
@@ -77,8 +73,6 @@ namespace ObjectMarkup.AI
                         // height.
                         Detects.Add(new Rectangle((int)detect[0], (int)detect[1], (int)detect[2], (int)detect[3]));
                     }
-                    isReady = true;
-                    onDetectorWorkDoneEvent?.Invoke();
                 }
                 catch (Exception ex)
                 {
@@ -87,6 +81,11 @@ namespace ObjectMarkup.AI
                         Console.WriteLine($"Arround Detector Exceprion:" + ex.Message);
                     }
                     Detects.Clear();
+                }
+                finally
+                {
+                    // A null reply, like one that fails to parse, ends the request with no
+                    // detections, and the detector takes the next one.
                     isReady = true;
                     onDetectorWorkDoneEvent?.Invoke();
                 }

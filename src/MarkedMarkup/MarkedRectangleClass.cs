@@ -805,9 +805,6 @@ namespace MarkedMarkup
                 }
                 // The pasted box becomes the selection, ready to be moved.
                 selectedRectangleId = newLabelRectangle.rectId;
-                RectangleInfo newRectangle = new RectangleInfo();
-                newRectangle.rectCoords = newRectangleCoords;
-                newRectangle.label = newLabelRectangle.Label;
                 selectedRectangle = ParentForm.framesMarkedObjects.getRectangle(selectedRectangleId);
                 rectTransformType = RectTransformType.FULL_MOVING;
                 MarkedObjectsControl.Invalidate();

@@ -71,10 +71,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void TypedFrameNameIsFound()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 3);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = MarkupFileTests.Collection(3);
             Ui.Call(form, "FramePathLabel_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
             var box = form.panel1.Controls.OfType<ComboBox>().Single();
 
@@ -191,10 +188,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void FrameButtonsStepByOneFiveAndTwentyWithinTheCollection()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 30);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = MarkupFileTests.Collection(30);
             int Current() => (int)typeof(MainForm).GetField("CurrentFrameNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
             var firstImage = form.markedObjectsMainControl.currImage;
 
@@ -221,10 +215,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void SelectedImageListLimitsSteppingToItsImages()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 6);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = MarkupFileTests.Collection(6);
             string list = Path.Combine(Ui.NewDir(), "list.txt");
             File.WriteAllLines(list, new[] { "frame_4.png", Path.Combine("/elsewhere", "frame_1.png") });
             Ui.ChooseFiles(list);

@@ -14,10 +14,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void NewRectangleGetsTheLabelTypedInTheLabelDialog()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 2);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = MarkupFileTests.Collection(2);
             Ui.Call(form, "RectangleToolStripMenuItem_Click", null, null);
             var rectangles = form.markedObjectsMainControl.markedRectangleControl;
 
@@ -103,10 +100,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void ClassPriorityListWritesOrderBackAndReordersPolygons()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 2);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = MarkupFileTests.Collection(2);
             Settings.PolygonColorScheme.ColorScheme["road"] = Color.Gray;
             Settings.PolygonColorScheme.ColorScheme["car"] = Color.Red;
             Settings.PolygonColorScheme.Priority["road"] = 0;

@@ -12,10 +12,7 @@ namespace ObjectMarkup.Tests
         [Fact]
         public void SingleFileMarkupComesBackForRectangleAndPolygonFrames()
         {
-            var form = Ui.NewForm();
-            string dir = Ui.NewDir();
-            Ui.MakeImages(dir, 3);
-            Ui.Call(form, "LoadAllImagesFromFolder", dir);
+            var (form, dir) = Collection(3);
             string[] paths = MainForm.ImagePaths;
             var frames = form.framesMarkedObjects;
             frames.goToFrame(0);

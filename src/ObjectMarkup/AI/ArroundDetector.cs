@@ -60,14 +60,14 @@ namespace ObjectMarkup.AI
                 string resOut = pythonBridge.GetResult();
                 try
                 {
-                    dynamic respons = JsonConvert.DeserializeObject(resOut);
+                    dynamic response = JsonConvert.DeserializeObject(resOut);
 
-                    if (respons == null)
+                    if (response == null)
                     {
                         return;
                     }
 
-                    foreach (var detect in respons.Detect)
+                    foreach (var detect in response.Detect)
                     {
                         // Each entry is read as four numbers taken in order as x, y, width and
                         // height.
@@ -108,7 +108,6 @@ namespace ObjectMarkup.AI
             pythonBridge = null;
             isReady = false;
             onStopEvent?.Invoke();
-            pythonBridge = null;
         }
 
         public void Detect(string framePath, string label, Rectangle rect)

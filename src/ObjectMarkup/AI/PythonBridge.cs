@@ -20,10 +20,10 @@ namespace ObjectMarkup.AI
         private bool isProcessReady = false;
         private bool isLogOn;
 
-        public PythonBridge(string pyExecutor, string pyScriptFile, string pyArgv = "", bool looger = false)
+        public PythonBridge(string pyExecutor, string pyScriptFile, string pyArgv = "", bool logger = false)
         {
             pythonExecutor = pyExecutor;
-            isLogOn = looger;
+            isLogOn = logger;
             InitPythonScript(pyScriptFile, pyArgv);
         }
 
@@ -122,7 +122,6 @@ namespace ObjectMarkup.AI
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
                 MessageBox.Show(ex.Message, "Python Bridge Exception");
                 // The command never reached the child, so the request ends as failed.
                 OnResultReadyEvent?.Invoke(false);

@@ -61,7 +61,7 @@ namespace ObjectMarkup.AI
         public void Run(bool pyBridgeLogger = false)
         {
             isLoggerOn = pyBridgeLogger;
-            pythonBridge = new PythonBridge(@pyExe, pyScript, pyArgv, pyBridgeLogger);
+            pythonBridge = new PythonBridge(pyExe, pyScript, pyArgv, pyBridgeLogger);
 
             pythonBridge.OnStartingDoneEvent += onStartingDone;
             pythonBridge.OnResultReadyEvent += onResultReady;
@@ -77,7 +77,6 @@ namespace ObjectMarkup.AI
             pythonBridge = null;
             isReady = false;
             onStopEvent?.Invoke();
-            pythonBridge = null;
         }
 
         /// <summary>

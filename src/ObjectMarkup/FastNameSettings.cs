@@ -90,29 +90,29 @@ namespace ObjectMarkup
 
             // Each slot has its own try so a missing or short list still loads. With 5 saved
             // names, F1–F5 are filled and the other 17 boxes are cleared.
-            var ops = Settings.FastNames.fastNameList;
-            try { textF1.Text = ops[0]; } catch { textF1.Text = ""; };
-            try { textF2.Text = ops[1]; } catch { textF2.Text = ""; };
-            try { textF3.Text = ops[2]; } catch { textF3.Text = ""; };
-            try { textF4.Text = ops[3]; } catch { textF4.Text = ""; };
-            try { textF5.Text = ops[4]; } catch { textF5.Text = ""; };
-            try { textF6.Text = ops[5]; } catch { textF6.Text = ""; };
-            try { textF7.Text = ops[6]; } catch { textF7.Text = ""; };
-            try { textF8.Text = ops[7]; } catch { textF8.Text = ""; };
-            try { textF9.Text = ops[8]; } catch { textF9.Text = ""; };
-            try { textF10.Text = ops[9]; } catch { textF10.Text = ""; };
-            try { textF11.Text = ops[10]; } catch { textF11.Text = ""; };
-            try { textF12.Text = ops[11]; } catch { textF12.Text = ""; };
-            try { text1.Text = ops[12]; } catch { text1.Text = ""; };
-            try { text2.Text = ops[13]; } catch { text2.Text = ""; };
-            try { text3.Text = ops[14]; } catch { text3.Text = ""; };
-            try { text4.Text = ops[15]; } catch { text4.Text = ""; };
-            try { text5.Text = ops[16]; } catch { text5.Text = ""; };
-            try { text6.Text = ops[17]; } catch { text6.Text = ""; };
-            try { text7.Text = ops[18]; } catch { text7.Text = ""; };
-            try { text8.Text = ops[19]; } catch { text8.Text = ""; };
-            try { text9.Text = ops[20]; } catch { text9.Text = ""; };
-            try { text0.Text = ops[21]; } catch { text0.Text = ""; };
+            var fastNames = Settings.FastNames.fastNameList;
+            try { textF1.Text = fastNames[0]; } catch { textF1.Text = ""; };
+            try { textF2.Text = fastNames[1]; } catch { textF2.Text = ""; };
+            try { textF3.Text = fastNames[2]; } catch { textF3.Text = ""; };
+            try { textF4.Text = fastNames[3]; } catch { textF4.Text = ""; };
+            try { textF5.Text = fastNames[4]; } catch { textF5.Text = ""; };
+            try { textF6.Text = fastNames[5]; } catch { textF6.Text = ""; };
+            try { textF7.Text = fastNames[6]; } catch { textF7.Text = ""; };
+            try { textF8.Text = fastNames[7]; } catch { textF8.Text = ""; };
+            try { textF9.Text = fastNames[8]; } catch { textF9.Text = ""; };
+            try { textF10.Text = fastNames[9]; } catch { textF10.Text = ""; };
+            try { textF11.Text = fastNames[10]; } catch { textF11.Text = ""; };
+            try { textF12.Text = fastNames[11]; } catch { textF12.Text = ""; };
+            try { text1.Text = fastNames[12]; } catch { text1.Text = ""; };
+            try { text2.Text = fastNames[13]; } catch { text2.Text = ""; };
+            try { text3.Text = fastNames[14]; } catch { text3.Text = ""; };
+            try { text4.Text = fastNames[15]; } catch { text4.Text = ""; };
+            try { text5.Text = fastNames[16]; } catch { text5.Text = ""; };
+            try { text6.Text = fastNames[17]; } catch { text6.Text = ""; };
+            try { text7.Text = fastNames[18]; } catch { text7.Text = ""; };
+            try { text8.Text = fastNames[19]; } catch { text8.Text = ""; };
+            try { text9.Text = fastNames[20]; } catch { text9.Text = ""; };
+            try { text0.Text = fastNames[21]; } catch { text0.Text = ""; };
             // Opens at the mouse pointer, which takes effect only because StartPosition is Manual.
             // The designed size is kept.
             SetDesktopBounds(Cursor.Position.X, Cursor.Position.Y, Bounds.Width, Bounds.Height);

@@ -99,24 +99,24 @@ namespace ObjectMarkup
 
             public static void saveScheme()
             {
-                SaveFileDialog a = new SaveFileDialog();
-                a.Filter = "Polygon Color Scheme files (*.pcs)|*.pcs";
-                a.Title = "Save Color Scheme File";
-                a.DefaultExt = ".pcs";
+                SaveFileDialog dialog = new SaveFileDialog();
+                dialog.Filter = "Polygon Color Scheme files (*.pcs)|*.pcs";
+                dialog.Title = "Save Color Scheme File";
+                dialog.DefaultExt = ".pcs";
 
-                var result = a.ShowDialog();
+                var result = dialog.ShowDialog();
                 if (result != DialogResult.OK)
                 {
                     return;
                 }
-                StreamWriter stream = new StreamWriter(a.FileName);
-                foreach (var VARIABLE in ColorScheme)
+                StreamWriter stream = new StreamWriter(dialog.FileName);
+                foreach (var classColor in ColorScheme)
                 {
-                    string RGB = $"{VARIABLE.Value.R},{VARIABLE.Value.G},{VARIABLE.Value.B}";
+                    string RGB = $"{classColor.Value.R},{classColor.Value.G},{classColor.Value.B}";
                     // Every ColorScheme key needs a Priority entry, or this indexer throws part
                     // way through and leaves a partial file.
-                    int prio = Priority[VARIABLE.Key];
-                    stream.WriteLine($"{VARIABLE.Key}:({RGB}):{prio}");
+                    int prio = Priority[classColor.Key];
+                    stream.WriteLine($"{classColor.Key}:({RGB}):{prio}");
 
                 }
                 stream.Close();
@@ -139,11 +139,11 @@ namespace ObjectMarkup
                 if (result != CommonFileDialogResult.Ok) return;
                 foreach (string file in Directory.GetFiles(dialog.FileName, "*.txt", SearchOption.AllDirectories))
                 {
-                    StreamReader a = new StreamReader(file);
+                    StreamReader reader = new StreamReader(file);
 
-                    while (!a.EndOfStream)
+                    while (!reader.EndOfStream)
                     {
-                        string line = a.ReadLine();
+                        string line = reader.ReadLine();
                         
                         string[] lab = line.Split();
                         // Only lines whose first space-separated token is exactly "Poly_id:"
@@ -170,7 +170,7 @@ namespace ObjectMarkup
                         }
                     }
 
-                    a.Close();
+                    reader.Close();
                 }
 
                 // After the scan, all priorities are renumbered 0, 1, 2, ... in key order, so

@@ -318,7 +318,7 @@ namespace FacelogoCppExe
             {
                 Cv2.MatchTemplate(window, template, result, TemplateMatchModes.CCoeffNormed);
                 Cv2.MinMaxLoc(result, out _, out double best, out _, out Point at);
-                return best < 0.5 ? (Rect?)null : new Rect(area.X + at.X, area.Y + at.Y, last.Width, last.Height);
+                return best < 0.5 ? null : new Rect(area.X + at.X, area.Y + at.Y, last.Width, last.Height);
             }
         }
 

@@ -12,13 +12,11 @@ public class ImageLoader
     {
         try
         {
-            Image currFrame = Image.FromFile(fileName);
-            return currFrame;
+            return Image.FromFile(fileName);
         }
         catch (SystemException)
         {
-            PixelMap currFrame = new PixelMap(fileName);
-            return currFrame.BitMap;
+            return new PixelMap(fileName).BitMap;
         }
     }
 }

@@ -1008,8 +1008,7 @@ namespace MarkedMarkup
                 var listLabels = allFramesObjects[i].Select(p => p.Value.label).ToList();
                 foreach (string fr in listLabels) labels.Add(fr);
             }
-            var res = labels;
-            return res;
+            return labels;
         }
     }
 }

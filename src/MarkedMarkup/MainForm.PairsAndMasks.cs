@@ -269,8 +269,7 @@ namespace MarkedMarkup {
     private void PairCollection_trackBar_Scroll(object sender, EventArgs e) {
       // The trackbar value is a percentage and becomes a 0..1 mix coefficient. For example, 35
       // gives 0.35.
-      float tmp = PairCollection_trackBar.Value / 100.0f;
-      PairCollection_overlayMixCoef = tmp;
+      PairCollection_overlayMixCoef = PairCollection_trackBar.Value / 100.0f;
       markedObjectsMainControl.Focus();
       markedObjectsMainControl.Refresh();
     }

@@ -307,8 +307,7 @@ namespace MarkedMarkup {
                 string imgName = selectedImageList[selectedImageList_iter];
 
                 for (int i = 0; i < ImagePaths.Count(); i++) {
-                    string _tmp = ImagePaths[i];
-                    string fileName = Path.GetFileName(_tmp);
+                    string fileName = Path.GetFileName(ImagePaths[i]);
                     if (imgName == fileName) { goToFrame(i); break; }
                 }
 

@@ -4,14 +4,11 @@ namespace MarkedMarkup
 {
     public class ChangeMarkupObjectEventArgs : EventArgs
     {
-        /// <summary>
-        /// l is the label, and s and e are the first and last frames of the marked object.
-        /// </summary>
-        public ChangeMarkupObjectEventArgs(string l, int s, int e)
+        public ChangeMarkupObjectEventArgs(string label, int startFrame, int endFrame)
         {
-            Label = l;
-            start_frame = s;
-            end_frame = e;
+            Label = label;
+            start_frame = startFrame;
+            end_frame = endFrame;
         }
 
         public string Label { get; private set; }

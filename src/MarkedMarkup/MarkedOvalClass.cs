@@ -1574,7 +1574,7 @@ namespace MarkedMarkup
             {
                 foreach (var oval in ParentForm.framesMarkedObjects.getOvals())
                 {
-                    OvalInfo ov = (OvalInfo)oval.Value;
+                    OvalInfo ov = oval.Value;
                     if (IsOvalSelected(mp, ov.ovalChord, 10) && ParentForm.ActiveLabels.Contains(ov.label))
                     {
                         return oval.Key;
@@ -1670,7 +1670,7 @@ namespace MarkedMarkup
 
                     }
                     //проверка на потенциальные ошибки разметки
-                    OvalInfo objectOval = (OvalInfo)currObj.Value;
+                    OvalInfo objectOval = currObj.Value;
                     Oval userMarckupedOval = ParentForm.framesMarkedObjects.getOvals(id).ovalChord;
                     RectangleF objectCounter = Oval.generateOvalCounter(objectOval.ovalChord.First, objectOval.ovalChord.Second, objectOval.ovalChord.Width);
                     RectangleF userMarkupCounter = Oval.generateOvalCounter(userMarckupedOval.First, userMarckupedOval.Second, userMarckupedOval.Width);//объект внутри объекта

@@ -255,7 +255,7 @@ namespace MarkedMarkup
             {
                 foreach (var objects_pair in ParentForm.framesMarkedObjects.getRectangles())
                 {
-                    RectangleInfo rect = (RectangleInfo)objects_pair.Value;
+                    RectangleInfo rect = objects_pair.Value;
                     // In show-only-active mode, boxes with an inactive label can never be picked,
                     // even though they are hit-tested.
                     if (IsRectangleSelected(mouse_position, rect.rectCoords, 10) && ParentForm.ActiveLabels.Contains(rect.label))
@@ -1640,7 +1640,7 @@ namespace MarkedMarkup
                     {
                         continue;
                     }
-                    RectangleInfo rect1Info = (RectangleInfo)rect1.Value;
+                    RectangleInfo rect1Info = rect1.Value;
                     RectangleF NewRect1Rect2 = RectangleF.Intersect(rect1Info.rectCoords, ParentForm.framesMarkedObjects.getRectangle(rect2id).rectCoords);
                     float interSectPercent = NewRect1Rect2.Width * NewRect1Rect2.Height / (rect1Info.rectCoords.Width * rect1Info.rectCoords.Height);
                     if (interSectPercent > 0.4f)

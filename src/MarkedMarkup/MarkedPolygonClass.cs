@@ -88,7 +88,7 @@ namespace MarkedMarkup
 
 		public void init()
 		{
-			GrubCut_mode = new GrubCutMode
+			GrabCut_mode = new GrabCutMode
 			{
 				ParentForm = this.ParentForm,
 				markedPolygonClass = this,
@@ -1018,7 +1018,7 @@ namespace MarkedMarkup
 				}
 				else if (workMode == WorkTypes.GrabCut)
 				{
-					GrubCut_mode.paint_GrubCutMode(g, resizeCoef);
+					GrabCut_mode.paint_GrabCutMode(g, resizeCoef);
 				}
 			}
 			g.ResetTransform();
@@ -1115,7 +1115,7 @@ namespace MarkedMarkup
 				}
 				else if (workMode == WorkTypes.GrabCut)
 				{
-					GrubCut_mode.GrubCut();
+					GrabCut_mode.GrabCut();
 					workMode = WorkTypes.Normal;
 				}
 			}
@@ -1257,7 +1257,7 @@ namespace MarkedMarkup
 				string path = ParentForm.getActiveFramePath();
 				segmentationDetector.Detect(path);
 			}
-			//mode grubcut
+			//mode grabcut
 			else if (e.Modifiers == 0 && e.KeyCode == Keys.G)
 			{
 				if (workMode == WorkTypes.Normal)
@@ -1339,12 +1339,12 @@ namespace MarkedMarkup
 					selectedInsidePolygonId = -1;
 				}
 			}
-			//grubcut brush size settings
+			//grabcut brush size settings
 			else if (e.KeyCode == Keys.P)
 			{
 				if (workMode == WorkTypes.GrabCut)
 				{
-					GrubCut_mode.GrubCut_BrushSize += GrubCut_mode.BrushSizeDelta;
+					GrabCut_mode.GrabCut_BrushSize += GrabCut_mode.BrushSizeDelta;
 				}
 			}
 			else if (e.KeyCode == Keys.O)
@@ -1352,9 +1352,9 @@ namespace MarkedMarkup
 				if (workMode == WorkTypes.GrabCut)
 				{
 					// Keeps the brush size above zero.
-					if((GrubCut_mode.GrubCut_BrushSize - GrubCut_mode.BrushSizeDelta) > 0)
+					if((GrabCut_mode.GrabCut_BrushSize - GrabCut_mode.BrushSizeDelta) > 0)
 					{
-						GrubCut_mode.GrubCut_BrushSize -= GrubCut_mode.BrushSizeDelta;
+						GrabCut_mode.GrabCut_BrushSize -= GrabCut_mode.BrushSizeDelta;
 					}
 				}
 			}
@@ -1511,7 +1511,7 @@ namespace MarkedMarkup
 			else if (workMode == WorkTypes.PartMode)
 				MarkedPolygon_copyPart_MouseMove(sender, e, resizeMouseLocation);
 			else if (workMode == WorkTypes.GrabCut)
-				GrubCut_mode.GrubCutMode_MouseMove(sender, e, resizeMouseLocation);
+				GrabCut_mode.GrabCutMode_MouseMove(sender, e, resizeMouseLocation);
 
 			MarkedObjectsControl.Invalidate();
 		}
@@ -1529,7 +1529,7 @@ namespace MarkedMarkup
 			else if (workMode == WorkTypes.PartMode)
 				MarkedPolygon_copyPart_MouseDown(sender, e, resizeMouseLocation);
 			else if (workMode == WorkTypes.GrabCut)
-				GrubCut_mode.GrubCutMode_MouseDown(sender, e, resizeMouseLocation);
+				GrabCut_mode.GrabCutMode_MouseDown(sender, e, resizeMouseLocation);
 			MarkedObjectsControl.Invalidate();
 		}
 		public void MarkedPolygon_MouseUp(object sender, MouseEventArgs e)
@@ -1544,7 +1544,7 @@ namespace MarkedMarkup
 			else if (workMode == WorkTypes.PartMode)
 				MarkedPolygon_editMode_MouseUp(sender, e, resizeMouseLocation);
 			else if (workMode == WorkTypes.GrabCut)
-				GrubCut_mode.GrubCutMode_MouseUp(sender, e, resizeMouseLocation);
+				GrabCut_mode.GrabCutMode_MouseUp(sender, e, resizeMouseLocation);
 			MarkedObjectsControl.Invalidate();
 		}
 		public void MarkedPolygon_MouseClick(object sender, MouseEventArgs e)
@@ -2745,7 +2745,7 @@ namespace MarkedMarkup
 			selectedInsidePolygonId = -1;
 			additionallySelectedPolygonId = -1;
 
-			GrubCut_mode.ClearState();
+			GrabCut_mode.ClearState();
 
 			// The old bitmap and Graphics are released before new ones are created at the new
 			// frame's size. The overlay must match the image size because showOverlay draws it
@@ -2760,8 +2760,8 @@ namespace MarkedMarkup
 			sortDrawIndexesByGlobalPrioriry(null, null);
 		}
 		//
-		// Grubcut
+		// GrabCut
 		//
-		public GrubCutMode GrubCut_mode;
+		public GrabCutMode GrabCut_mode;
 	}
 }

@@ -17,38 +17,38 @@ namespace MarkedMarkup
 {
     /// <summary>
     /// Interactive foreground extraction: a rectangle is dragged first, then with Shift held the
-    /// user brushes hints into a mask the size of that rectangle, and GrubCut turns the result into
+    /// user brushes hints into a mask the size of that rectangle, and GrabCut turns the result into
     /// polygons for the active frame.
     /// </summary>
-    public class GrubCutMode
+    public class GrabCutMode
     {
-        private enum GrubCutBrushModes
+        private enum GrabCutBrushModes
         {
             Foregound,
             Background,
             Eraise
         }
-        public float GrubCut_BrushSize = 5;
+        public float GrabCut_BrushSize = 5;
         public float BrushSizeDelta = 0.4f;
 
 
         public float aproxCoef = 0.005f; // коэффициент аппроксимация полигонов
-        private Bitmap GrubCut_FgAndBgMask = null;
-        private Graphics GrubCut_FgAndBgMask_G = null;
-        private bool GrubCut_isRectangleReady = false;
-        private GrubCutBrushModes GrubCut_BrushMode = GrubCutBrushModes.Eraise;
+        private Bitmap GrabCut_FgAndBgMask = null;
+        private Graphics GrabCut_FgAndBgMask_G = null;
+        private bool GrabCut_isRectangleReady = false;
+        private GrabCutBrushModes GrabCut_BrushMode = GrabCutBrushModes.Eraise;
 
-        private Rectangle GrubCut_Rectangle;
+        private Rectangle GrabCut_Rectangle;
 
         public MarkedPolygonClass markedPolygonClass;
         public MainForm ParentForm;
 
 
-        public void GrubCut()
+        public void GrabCut()
         {
             try
             {
-                if (GrubCut_isRectangleReady)
+                if (GrabCut_isRectangleReady)
                 {
                     var bgdModel = new Matrix<double>(1, 65);
                     var fgdModel = new Matrix<double>(1, 65);
@@ -61,7 +61,7 @@ namespace MarkedMarkup
                     Image<Gray, Byte> imageMask = new Image<Gray, Byte>(image.Size);
 
 
-                    var rectangle = GrubCut_Rectangle;
+                    var rectangle = GrabCut_Rectangle;
 
 
                     // First pass seeds both colour models from the rectangle alone; after it,
@@ -71,7 +71,7 @@ namespace MarkedMarkup
 
                     // The hint bitmap is the rectangle's size, so i and j are offsets inside the
                     // rectangle and are shifted by its X and Y to index the full image mask.
-                    Image<Gray, byte> resultMask = new Image<Gray, byte>(GrubCut_FgAndBgMask);
+                    Image<Gray, byte> resultMask = new Image<Gray, byte>(GrabCut_FgAndBgMask);
                     for (int i = 0; i < resultMask.Cols; i++)
                     {
                         for (int j = 0; j < resultMask.Rows; j++)
@@ -121,7 +121,7 @@ namespace MarkedMarkup
                         // Fewer than three points cannot form an area.
                         if (polygon.Length >= 3)
                         {
-                            // GrubCut may run off the UI thread, so adding objects and redrawing
+                            // GrabCut may run off the UI thread, so adding objects and redrawing
                             // go through the form's Invoke.
                             ParentForm.Invoke(new Action(() =>
                             {
@@ -148,23 +148,23 @@ namespace MarkedMarkup
 
         }
 
-        public void paint_GrubCutMode(Graphics g, float resizeCoef = 1)
+        public void paint_GrabCutMode(Graphics g, float resizeCoef = 1)
         {
             // Yellow means the rectangle is still being dragged; green means it is fixed and
             // brushing is possible.
-            if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && !GrubCut_isRectangleReady)
+            if (GrabCut_Rectangle.Location != Point.Empty && GrabCut_Rectangle.Size != Size.Empty && !GrabCut_isRectangleReady)
             {
                 Pen pen = new Pen(Color.Yellow, 2);
-                g.DrawRectangle(pen, GrubCut_Rectangle);
+                g.DrawRectangle(pen, GrabCut_Rectangle);
             }
-            else if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && GrubCut_isRectangleReady)
+            else if (GrabCut_Rectangle.Location != Point.Empty && GrabCut_Rectangle.Size != Size.Empty && GrabCut_isRectangleReady)
             {
                 Pen pen = new Pen(Color.Green, 2);
-                g.DrawRectangle(pen, GrubCut_Rectangle);
+                g.DrawRectangle(pen, GrabCut_Rectangle);
 
                 // рисуем изображение выделенной области
-                if (GrubCut_FgAndBgMask != null)
-                    g.DrawImage(GrubCut_FgAndBgMask, new Point(GrubCut_Rectangle.X, GrubCut_Rectangle.Y));
+                if (GrabCut_FgAndBgMask != null)
+                    g.DrawImage(GrabCut_FgAndBgMask, new Point(GrabCut_Rectangle.X, GrabCut_Rectangle.Y));
 
 
                 // Brush outline is drawn twice, black offset by one pixel under white, so it stays
@@ -175,63 +175,63 @@ namespace MarkedMarkup
                     Pen penWhite = new Pen(Color.White, 4);
                     Pen panIn = new Pen(Color.Black, 4);
 
-                    g.DrawCircle(panIn, markedPolygonClass.resizeMouseLocation.X + 1, markedPolygonClass.resizeMouseLocation.Y + 1, GrubCut_BrushSize);
-                    g.DrawCircle(penWhite, markedPolygonClass.resizeMouseLocation.X, markedPolygonClass.resizeMouseLocation.Y, GrubCut_BrushSize);
+                    g.DrawCircle(panIn, markedPolygonClass.resizeMouseLocation.X + 1, markedPolygonClass.resizeMouseLocation.Y + 1, GrabCut_BrushSize);
+                    g.DrawCircle(penWhite, markedPolygonClass.resizeMouseLocation.X, markedPolygonClass.resizeMouseLocation.Y, GrabCut_BrushSize);
 
                 }
             }
         }
-        public void GrubCutMode_MouseClick(object sender, MouseEventArgs e, Point mouse_location)
+        public void GrabCutMode_MouseClick(object sender, MouseEventArgs e, Point mouse_location)
         {
 
         }
-        public void GrubCutMode_MouseMove(object sender, MouseEventArgs e, Point mouse_location)
+        public void GrabCutMode_MouseMove(object sender, MouseEventArgs e, Point mouse_location)
         {
             // A Location of (0,0) is treated as "no rectangle started", so a drag starting exactly
             // at the image corner is ignored.
-            if (GrubCut_Rectangle.Location != Point.Empty && !GrubCut_isRectangleReady)
+            if (GrabCut_Rectangle.Location != Point.Empty && !GrabCut_isRectangleReady)
             {
                 // добавляем возможность перетаскивать область выделения
-                GrubCut_Rectangle.Size = new Size(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y);
+                GrabCut_Rectangle.Size = new Size(mouse_location.X - GrabCut_Rectangle.X, mouse_location.Y - GrabCut_Rectangle.Y);
 
                 var currentImageSize = ParentForm.markedObjectsMainControl.currImage.Size;
 
                 // Если мы залезаем за рамки фотки то делаем полифилл к краю
-                if (GrubCut_Rectangle.X + GrubCut_Rectangle.Width > currentImageSize.Width)
+                if (GrabCut_Rectangle.X + GrabCut_Rectangle.Width > currentImageSize.Width)
                 {
-                    int rightX = GrubCut_Rectangle.X + GrubCut_Rectangle.Width;
+                    int rightX = GrabCut_Rectangle.X + GrabCut_Rectangle.Width;
                     int deltaX = rightX - currentImageSize.Width;
-                    GrubCut_Rectangle.Width -= deltaX + 1;
+                    GrabCut_Rectangle.Width -= deltaX + 1;
                 }
-                if (GrubCut_Rectangle.Y + GrubCut_Rectangle.Height > currentImageSize.Height)
+                if (GrabCut_Rectangle.Y + GrabCut_Rectangle.Height > currentImageSize.Height)
                 {
-                    int rightY = GrubCut_Rectangle.Y + GrubCut_Rectangle.Height;
+                    int rightY = GrabCut_Rectangle.Y + GrabCut_Rectangle.Height;
                     int deltaY = rightY - currentImageSize.Height;
-                    GrubCut_Rectangle.Height -= deltaY + 1;
+                    GrabCut_Rectangle.Height -= deltaY + 1;
 
                 }
             }
-            if (GrubCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
+            if (GrabCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
             {
-                if (GrubCut_BrushMode == GrubCutBrushModes.Background && e.Button == MouseButtons.Right)
+                if (GrabCut_BrushMode == GrabCutBrushModes.Background && e.Button == MouseButtons.Right)
                 {
                     // Brush points are converted to rectangle-local coordinates because the hint
                     // bitmap starts at the rectangle's corner.
-                    GrubCut_FgAndBgMask_G.FillCircle(Brushes.Gray, new Point(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y), GrubCut_BrushSize);
+                    GrabCut_FgAndBgMask_G.FillCircle(Brushes.Gray, new Point(mouse_location.X - GrabCut_Rectangle.X, mouse_location.Y - GrabCut_Rectangle.Y), GrabCut_BrushSize);
                 }
-                else if (GrubCut_BrushMode == GrubCutBrushModes.Foregound && e.Button == MouseButtons.Left)
+                else if (GrabCut_BrushMode == GrabCutBrushModes.Foregound && e.Button == MouseButtons.Left)
                 {
-                    GrubCut_FgAndBgMask_G.FillCircle(Brushes.White, new Point(mouse_location.X - GrubCut_Rectangle.X, mouse_location.Y - GrubCut_Rectangle.Y), GrubCut_BrushSize);
+                    GrabCut_FgAndBgMask_G.FillCircle(Brushes.White, new Point(mouse_location.X - GrabCut_Rectangle.X, mouse_location.Y - GrabCut_Rectangle.Y), GrabCut_BrushSize);
                 }
             }
         }
-        public void GrubCutMode_MouseDown(object sender, MouseEventArgs e, Point mouseLocation)
+        public void GrabCutMode_MouseDown(object sender, MouseEventArgs e, Point mouseLocation)
         {
-            if (!GrubCut_isRectangleReady)
+            if (!GrabCut_isRectangleReady)
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    GrubCut_Rectangle.Location = mouseLocation;
+                    GrabCut_Rectangle.Location = mouseLocation;
                 }
             }
             else
@@ -242,11 +242,11 @@ namespace MarkedMarkup
                 {
                     if (e.Button == MouseButtons.Right)
                     {
-                        GrubCut_BrushMode = GrubCutBrushModes.Background;
+                        GrabCut_BrushMode = GrabCutBrushModes.Background;
                     }
                     else if (e.Button == MouseButtons.Left)
                     {
-                        GrubCut_BrushMode = GrubCutBrushModes.Foregound;
+                        GrabCut_BrushMode = GrabCutBrushModes.Foregound;
 
                     }
                 }
@@ -257,42 +257,42 @@ namespace MarkedMarkup
                     if (e.Button == MouseButtons.Left)
                     {
                         Cursor.Current = Cursors.Cross;
-                        GrubCut_Rectangle.Location = mouseLocation;
-                        GrubCut_Rectangle.Size = Size.Empty;
-                        GrubCut_isRectangleReady = false;
+                        GrabCut_Rectangle.Location = mouseLocation;
+                        GrabCut_Rectangle.Size = Size.Empty;
+                        GrabCut_isRectangleReady = false;
                     }
                 }
                
             }
         }       
 
-        public void GrubCutMode_MouseUp(object sender, MouseEventArgs e, Point mouseLocation)
+        public void GrabCutMode_MouseUp(object sender, MouseEventArgs e, Point mouseLocation)
         {
-            if (GrubCut_Rectangle.Location != Point.Empty && GrubCut_Rectangle.Size != Size.Empty && !GrubCut_isRectangleReady)
+            if (GrabCut_Rectangle.Location != Point.Empty && GrabCut_Rectangle.Size != Size.Empty && !GrabCut_isRectangleReady)
             {
                 // A drag up or left gives a negative size, which is rejected here so the hint
                 // bitmap is never created with a non-positive size.
-                if (GrubCut_Rectangle.Width > 0 && GrubCut_Rectangle.Height > 0)
+                if (GrabCut_Rectangle.Width > 0 && GrabCut_Rectangle.Height > 0)
                 {
-                    GrubCut_isRectangleReady = true;
+                    GrabCut_isRectangleReady = true;
                     Cursor.Current = Cursors.Default;
-                    GrubCut_FgAndBgMask = new Bitmap(GrubCut_Rectangle.Width, GrubCut_Rectangle.Height);
-                    GrubCut_FgAndBgMask_G = Graphics.FromImage(GrubCut_FgAndBgMask);
+                    GrabCut_FgAndBgMask = new Bitmap(GrabCut_Rectangle.Width, GrabCut_Rectangle.Height);
+                    GrabCut_FgAndBgMask_G = Graphics.FromImage(GrabCut_FgAndBgMask);
 
                 }
             }
 
-            if (GrubCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
+            if (GrabCut_isRectangleReady && Control.ModifierKeys == Keys.Shift)
             {
-                if (GrubCut_BrushMode == GrubCutBrushModes.Background && e.Button == MouseButtons.Left)
+                if (GrabCut_BrushMode == GrabCutBrushModes.Background && e.Button == MouseButtons.Left)
                 {
-                    GrubCut_FgAndBgMask_G.Flush();
-                    GrubCut_FgAndBgMask_G.Save();
+                    GrabCut_FgAndBgMask_G.Flush();
+                    GrabCut_FgAndBgMask_G.Save();
                 }
 
             };
         }
-        public void GrubCutMode_KeyDown(object sender, KeyEventArgs e)
+        public void GrabCutMode_KeyDown(object sender, KeyEventArgs e)
         {
 
         }
@@ -303,12 +303,12 @@ namespace MarkedMarkup
         /// </summary>
         public void ClearState()
         {
-            GrubCut_BrushSize = 5;
+            GrabCut_BrushSize = 5;
             BrushSizeDelta = 0.4f;
-            GrubCut_FgAndBgMask = null;
-            GrubCut_FgAndBgMask_G = null;
-            GrubCut_Rectangle = new Rectangle();
-            GrubCut_isRectangleReady = false;
+            GrabCut_FgAndBgMask = null;
+            GrabCut_FgAndBgMask_G = null;
+            GrabCut_Rectangle = new Rectangle();
+            GrabCut_isRectangleReady = false;
         }
     }
 }

@@ -486,11 +486,10 @@ namespace MarkedMarkup
             float a = oval.First.X - oval.Second.X;
             float b = oval.First.Y - oval.Second.Y;
             float focal = (float)Math.Sqrt(a * a + b * b);
-            // The oval centre is the chord's midpoint. Here radiusY holds its x and radiusX holds
-            // its y.
-            float radiusY = (oval.First.X + oval.Second.X) / 2, radiusX = (oval.First.Y + oval.Second.Y) / 2;
-            radiusY *= resizeCoef; radiusX *= resizeCoef;
-            Rectangle center = new Rectangle((int)radiusY - 1, (int)radiusX - 1, 3, 3);
+            // The oval centre is the chord's midpoint.
+            float centerX = (oval.First.X + oval.Second.X) / 2, centerY = (oval.First.Y + oval.Second.Y) / 2;
+            centerX *= resizeCoef; centerY *= resizeCoef;
+            Rectangle center = new Rectangle((int)centerX - 1, (int)centerY - 1, 3, 3);
             g.DrawRectangle(pen, center);
             PointF P1 = new PointF(oval.First.X * resizeCoef, oval.First.Y * resizeCoef), P2 = new PointF(oval.Second.X * resizeCoef, oval.Second.Y * resizeCoef);
             g.DrawLine(pen, P1, P2);
@@ -498,13 +497,13 @@ namespace MarkedMarkup
             // length. The translate and rotate below place it at the chord, and the two inverse
             // transforms restore the Graphics state for later drawing.
             RectangleF arect = new RectangleF(-(oval.Width / 2) * resizeCoef, -(focal / 2) * resizeCoef, oval.Width * resizeCoef, focal * resizeCoef);
-            g.TranslateTransform(radiusY, radiusX);
+            g.TranslateTransform(centerX, centerY);
             float angle = Oval.calculateAngle(oval.First, oval.Second);
             g.RotateTransform(angle);
             g.DrawEllipse(pen, arect);
             g.FillEllipse(fill, arect);
             g.RotateTransform(-angle);
-            g.TranslateTransform(-(radiusY), -(radiusX));
+            g.TranslateTransform(-(centerX), -(centerY));
         }
         private static Point RotatePoint(PointF pointToRotate, PointF centerPoint, double angleInDegrees)
         {
@@ -528,9 +527,9 @@ namespace MarkedMarkup
             float a = ovalChord.First.X - ovalChord.Second.X;
             float b = ovalChord.First.Y - ovalChord.Second.Y;
             float focal = (float)Math.Sqrt(a * a + b * b);
-            float radiusY = (ovalChord.First.X + ovalChord.Second.X) / 2, radiusX = (ovalChord.First.Y + ovalChord.Second.Y) / 2;
-            radiusY *= resizeCoef; radiusX *= resizeCoef;
-            Rectangle center = new Rectangle((int)radiusY - 1, (int)radiusX - 1, 3, 3);
+            float centerX = (ovalChord.First.X + ovalChord.Second.X) / 2, centerY = (ovalChord.First.Y + ovalChord.Second.Y) / 2;
+            centerX *= resizeCoef; centerY *= resizeCoef;
+            Rectangle center = new Rectangle((int)centerX - 1, (int)centerY - 1, 3, 3);
             g.DrawRectangle(pen, center);
             PointF P1 = new PointF(ovalChord.First.X * resizeCoef, ovalChord.First.Y * resizeCoef), P2 = new PointF(ovalChord.Second.X * resizeCoef, ovalChord.Second.Y * resizeCoef);
             g.DrawLine(pen, P1, P2);
@@ -538,22 +537,19 @@ namespace MarkedMarkup
             // centred at the origin before the transform.
             RectangleF arect = new RectangleF(-(ovalChord.Width / 2) * resizeCoef, -(focal / 2) * resizeCoef, ovalChord.Width * resizeCoef, focal * resizeCoef);
             float angle = Oval.calculateAngle(ovalChord.First, ovalChord.Second);
-            g.TranslateTransform(radiusY, radiusX);
+            g.TranslateTransform(centerX, centerY);
             g.RotateTransform(angle);
             g.DrawEllipse(pen, arect);
             g.FillEllipse(fill, arect);
             g.RotateTransform(-angle);
-            g.TranslateTransform(-(radiusY), -(radiusX));
+            g.TranslateTransform(-(centerX), -(centerY));
         }
 
         public void DrawLabel(string label, Graphics g, float resizeCoef = 1)
         {
-            float radiusY = (ovalChord.First.X + ovalChord.Second.X) / 2, radiusX = (ovalChord.First.Y + ovalChord.Second.Y) / 2;
-            radiusY *= resizeCoef; radiusX *= resizeCoef;
-            float a = ovalChord.First.X - ovalChord.Second.X;
-            float b = ovalChord.First.Y - ovalChord.Second.Y;
-            float focal = (float)Math.Sqrt(a * a + b * b);
-            Rectangle center = new Rectangle((int)radiusY, (int)radiusX, 3, 3);
+            float centerX = (ovalChord.First.X + ovalChord.Second.X) / 2, centerY = (ovalChord.First.Y + ovalChord.Second.Y) / 2;
+            centerX *= resizeCoef; centerY *= resizeCoef;
+            Rectangle center = new Rectangle((int)centerX, (int)centerY, 3, 3);
             TextRenderer.DrawText(g, label, new Font("Thaoma", 10), new Rectangle(center.X, center.Y - 29, label.Length * 10 + 15, 26), Color.Black, SystemColors.Control, TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter);
         }
     }

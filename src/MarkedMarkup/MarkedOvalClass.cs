@@ -399,7 +399,7 @@ namespace MarkedMarkup
                     // A left press outside the group's counter drops the whole group selection.
                     SelectOvalTool.SelectedOvals.Clear();
                     SelectOvalTool.SelectRect = default(Rectangle);
-                    SelectOvalTool.DeltasRectToMouse.Clear();
+                    SelectOvalTool.DeltasOvalToMouse.Clear();
                 }
                 else if (SelectedOvalId != -1)
                 {
@@ -822,7 +822,7 @@ namespace MarkedMarkup
             if (SelectOvalTool.SelectedOvals.Count != 0)
             {
                 SelectOvalTool.SelectedOvals = SelectedRectToListOvals();
-                SelectOvalTool.CopySelectedRects(resizeCoef);
+                SelectOvalTool.CopySelectedOvals(resizeCoef);
                 copyOvalInfo = null;
             }
         }
@@ -1396,11 +1396,11 @@ namespace MarkedMarkup
             foreach (var i in SelectOvalTool.SelectedOvals)
             {
                 key = i.Key;
-                SelectOvalTool.SelectedOvals[key].ovalChord.First.X = changeLocation.X - SelectOvalTool.DeltasRectToMouse[key][0].X;
-                SelectOvalTool.SelectedOvals[key].ovalChord.First.Y = changeLocation.Y - SelectOvalTool.DeltasRectToMouse[key][0].Y;
+                SelectOvalTool.SelectedOvals[key].ovalChord.First.X = changeLocation.X - SelectOvalTool.DeltasOvalToMouse[key][0].X;
+                SelectOvalTool.SelectedOvals[key].ovalChord.First.Y = changeLocation.Y - SelectOvalTool.DeltasOvalToMouse[key][0].Y;
 
-                SelectOvalTool.SelectedOvals[key].ovalChord.Second.X = changeLocation.X - SelectOvalTool.DeltasRectToMouse[key][1].X;
-                SelectOvalTool.SelectedOvals[key].ovalChord.Second.Y = changeLocation.Y - SelectOvalTool.DeltasRectToMouse[key][1].Y;
+                SelectOvalTool.SelectedOvals[key].ovalChord.Second.X = changeLocation.X - SelectOvalTool.DeltasOvalToMouse[key][1].X;
+                SelectOvalTool.SelectedOvals[key].ovalChord.Second.Y = changeLocation.Y - SelectOvalTool.DeltasOvalToMouse[key][1].Y;
 
                 ParentForm.framesMarkedObjects.getOvals(key).ovalChord = SelectOvalTool.SelectedOvals[key].ovalChord;
             }

@@ -10,18 +10,18 @@ namespace MarkedMarkup
         public static bool IsSelectToolsOn = false;
         public static Point MouseStart;
         public static RectangleF SelectRect;
-        public static Dictionary<int, PointF[]> DeltasRectToMouse = new Dictionary<int, PointF[]>();
+        public static Dictionary<int, PointF[]> DeltasOvalToMouse = new Dictionary<int, PointF[]>();
         public static Dictionary<int, OvalInfo> SelectedOvals = new Dictionary<int, OvalInfo>();
         public static RectangleF CounterCopyOval;
         public static Dictionary<int, OvalInfo> CopyOvals = new Dictionary<int, OvalInfo>();
         public static void SavePositions(PointF MouseLocation)
         {
-            DeltasRectToMouse.Clear();
+            DeltasOvalToMouse.Clear();
             foreach (var oval in SelectedOvals)
             {
                 // Stores mouse minus each chord point, so a later move can place both points at
                 // the new mouse position minus the stored offsets.
-                DeltasRectToMouse.Add(oval.Key, new PointF[] { 
+                DeltasOvalToMouse.Add(oval.Key, new PointF[] { 
                     new PointF(MouseLocation.X - oval.Value.ovalChord.First.X, MouseLocation.Y - oval.Value.ovalChord.First.Y),
                     new PointF(MouseLocation.X - oval.Value.ovalChord.Second.X, MouseLocation.Y - oval.Value.ovalChord.Second.Y) }); 
             }
@@ -37,7 +37,7 @@ namespace MarkedMarkup
             }
         }
         
-        public static void CopySelectedRects(float resizeCoef)
+        public static void CopySelectedOvals(float resizeCoef)
         {
             // An empty selection leaves the previous copy buffer and counter rectangle unchanged.
             if (SelectedOvals.Count != 0)
